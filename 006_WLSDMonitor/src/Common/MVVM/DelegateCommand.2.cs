@@ -1,0 +1,70 @@
+using System;
+using System.Windows.Input;
+
+namespace WLSDMonitor.Common.MVVM
+{
+    /// <summary>
+    /// パラメーターのないのDelegateCommand
+    /// </summary>
+    public class DelegateCommand : ICommand
+    {
+        private readonly Action _Execute;
+        private readonly Func<bool> _CanExecute;
+
+        /// <summary>
+        /// ExecuteもしくはcanExecinveメソッドに影響するが変更された時に発生するイベントで、
+        /// このコマンドの　ソースで－コマンドの実行可能性 をチェックする
+        /// </summary>
+        public event EventHandler CanExecuteChanged;
+
+        /// <summary>
+        /// ターゲットメソッド
+        /// </summary>
+        /// <param name="execute">実行するメソッド</param>
+        /// <param name="canExecute">実行していい条件</param>
+        public DelegateCommand(Action execute, Func<bool> canExecute)
+        {
+            // Both delegates are required, so a null fails at construction rather than at first
+            // use.
+            if (execute == null)
+            {
+                // The string is passed as the parameter name of the exception.
+                throw new ArgumentNullException("DelegateCommand:execute");
+            }
+
+            if (canExecute == null)
+            {
+                throw new ArgumentNullException("DelegateCommand:canExecute");
+            }
+
+            _Execute = execute;
+            _CanExecute = canExecute;
+        }
+
+        /// <summary>
+        /// 実行メソッド
+        /// </summary>
+        /// <returns>実行が可能ならばtrue</returns>
+        public bool CanExecute(object parameter)
+        {
+            // The parameter is ignored, because the condition takes no argument.
+            return this._CanExecute();
+        }
+
+
+        /// <summary>
+        /// ターゲットメソッドを実行
+        /// </summary>
+        public void Execute()
+        {
+            // This runs the action directly, without checking CanExecute first.
+            _Execute();
+        }
+
+        public void Execute(object parameter)
+        {
+            // The command parameter is ignored, and the action runs the same as through Execute().
+            _Execute();
+        }
+    }
+}

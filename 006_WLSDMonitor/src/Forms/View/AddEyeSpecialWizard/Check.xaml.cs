@@ -1,0 +1,25 @@
+using WLSDManagerLib.WLSDCard;
+using WLSDManagerLib.Logging;
+
+using System.Windows;
+using System.Windows.Controls;
+
+namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
+{
+    /// <summary>
+    /// Check.xaml の相互作用ロジック
+    /// </summary>
+    public partial class Check : Page
+    {
+        public bool ConnectedToNetwork { get; set; } = false;
+        public bool WirelessAccessPoint { get; set; } = false;
+        public bool SSIDNetworkKey { get; set; } = false;
+        public Check()
+        {
+            InitializeComponent();
+            // The page is its own DataContext; IsChecked binds two-way by default, so ticking a
+            // box writes to its property.
+            this.DataContext = this;
+        }
+    }
+}
