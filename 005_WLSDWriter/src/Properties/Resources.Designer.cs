@@ -48,7 +48,7 @@ namespace WLSDWriter.Properties {
         }
         
         /// <summary>
-        ///   空き容量 に類似しているローカライズされた文字列を検索します。
+        ///   空き に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string Capacity {
             get {
@@ -66,7 +66,7 @@ namespace WLSDWriter.Properties {
         }
         
         /// <summary>
-        ///   SDカードをパソコンに挿入して「次へ」を押してください。 に類似しているローカライズされた文字列を検索します。
+        ///   SDカードをパソコンに挿入してください。 に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string DescriptionContent_Insert {
             get {
@@ -75,7 +75,7 @@ namespace WLSDWriter.Properties {
         }
         
         /// <summary>
-        ///   書き込むSDカードのドライブを選んで「次へ」を押してください。 に類似しているローカライズされた文字列を検索します。
+        ///   書き込み先のドライブを選択してください。 に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string DescriptionContent_SelectDrive {
             get {
@@ -84,7 +84,7 @@ namespace WLSDWriter.Properties {
         }
         
         /// <summary>
-        ///   カードに設定を書き込みます。MACアドレスを確かめて「次へ」を押してください。 に類似しているローカライズされた文字列を検索します。
+        ///   書き込むカードのMACアドレスを確認してください。 に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string DescriptionContent_Start {
             get {
@@ -93,7 +93,7 @@ namespace WLSDWriter.Properties {
         }
         
         /// <summary>
-        ///   カードに書き込んでいます。しばらくお待ちください。 に類似しているローカライズされた文字列を検索します。
+        ///   カードに設定を書き込んでいます。しばらくお待ちください。 に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string DescriptionContent_Writing {
             get {
@@ -102,7 +102,7 @@ namespace WLSDWriter.Properties {
         }
         
         /// <summary>
-        ///   「次へ」を押すと書き込みを始めます。 に類似しているローカライズされた文字列を検索します。
+        ///   「次へ」を押すと書き込みを開始します。 に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string DescriptionContent_WritingStart {
             get {
@@ -129,7 +129,7 @@ namespace WLSDWriter.Properties {
         }
         
         /// <summary>
-        ///   カードへの書き込み に類似しているローカライズされた文字列を検索します。
+        ///   カードへの設定の書き込み に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string OutlineContent_Start {
             get {
@@ -156,7 +156,7 @@ namespace WLSDWriter.Properties {
         }
         
         /// <summary>
-        ///   ドライブを選んでください。 に類似しているローカライズされた文字列を検索します。
+        ///   ドライブを選択してください。 に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string SelectDriveErrorTextBlockText {
             get {
@@ -165,7 +165,7 @@ namespace WLSDWriter.Properties {
         }
         
         /// <summary>
-        ///   カードの設定ファイルが指定されていません。 に類似しているローカライズされた文字列を検索します。
+        ///   起動パラメーター(設定ファイル)が指定されていません。 に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string StartNotParameterContent {
             get {
@@ -174,7 +174,7 @@ namespace WLSDWriter.Properties {
         }
         
         /// <summary>
-        ///   ドライブ一覧を更新 に類似しているローカライズされた文字列を検索します。
+        ///   最新の情報に更新 に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string Update {
             get {
@@ -183,7 +183,7 @@ namespace WLSDWriter.Properties {
         }
         
         /// <summary>
-        ///   選んだドライブに書き込めません。 に類似しているローカライズされた文字列を検索します。
+        ///   選択したドライブに書き込めません。書き込み禁止を解除してください。 に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string WriteProtectedErrorTextBlockText {
             get {
