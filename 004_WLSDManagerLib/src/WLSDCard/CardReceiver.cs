@@ -1,4 +1,4 @@
-using System;
+﻿using System;
 using System.Drawing;
 using System.IO;
 using System.Net;
@@ -749,10 +749,19 @@ namespace WLSDManagerLib.WLSDCard
                 CapturedImage.Load(this.CapturedListPath, this.CapturedCopyPath);
 
                 //Monitor設定
-                this._Monitor = new ChannelFactory<IProcess>(
-                    new NetNamedPipeBinding(),
-                    new EndpointAddress(Service.GetAddress() + "/" + cardSpec.WLSDMonitorSetting.MacAddress)
-                        ).CreateChannel();
+                try
+                {
+                    this._Monitor = new ChannelFactory<IProcess>(
+                        new NetNamedPipeBinding(),
+                        new EndpointAddress(Service.GetAddress() + "/" + cardSpec.WLSDMonitorSetting.MacAddress)
+                            ).CreateChannel();
+                }
+                catch (Exception e)
+                {
+                    // モニターとの通信路が作れない場合は、モニターなしで受信を続ける
+                    LogWriter.Write(string.Format("モニターとの通信路を作成できません。モニターへの通知なしで受信します（{0}）", e.Message));
+                    this._Monitor = null;
+                }
             }
             catch (Exception e)
             {
@@ -813,7 +822,7 @@ namespace WLSDManagerLib.WLSDCard
                                 {
                                     this.Quit();
                                     this._CardDisconnect();
-                                    this._Monitor.ProcessExitDispMessage();
+                                    this._Monitor?.ProcessExitDispMessage();
                                     this.ConnectionEstablish = false;
                                     return false;
                                 }
