@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Windows.Interop;
 using System.Windows.Threading;
 using System.Reflection;
-using WLSDManagerLib.Equipment.Wireless;
 using WLSDMonitor.Forms.View;
 
 namespace WLSDMonitor.Common

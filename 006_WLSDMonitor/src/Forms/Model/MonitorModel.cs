@@ -280,34 +280,34 @@ namespace WLSDMonitor.Forms.Model
                 }
 
                 //接続ステータス更新
-                int connectStatus = (int)receivingInfo[Service.RECEIVING_INFO_KEY.ConnectStatus];
+                int connectStatus = (int)receivingInfo[Service.RECEIVING_INFO_KEY.CAMERATYPE];
                 _UpdateConnectStatus(connectStatus);
 
                 //電波受信レベル更新
-                _UpdateRSSI((receivingInfo[Service.RECEIVING_INFO_KEY.Rssi]).ToString());
+                _UpdateRSSI((receivingInfo[Service.RECEIVING_INFO_KEY.WIFI_RSSI]).ToString());
                 
                 //ネットワーク情報更新
                 _UpdateWifiInfo(string.Format("{1} : {0}\n{3} : {2}\n{5} : {4}\n{7} : {6} % ",
-                    receivingInfo[Service.RECEIVING_INFO_KEY.Mode].ToString(),
+                    receivingInfo[Service.RECEIVING_INFO_KEY.WIFI_MODE].ToString(),
                     Properties.Resources.ToolTip_Mode,
-                    receivingInfo[Service.RECEIVING_INFO_KEY.Ssid].ToString(),
+                    receivingInfo[Service.RECEIVING_INFO_KEY.WIFI_SSID].ToString(),
                     Properties.Resources.ToolTip_Ssid,
-                    receivingInfo[Service.RECEIVING_INFO_KEY.MacAddress].ToString(),
+                    receivingInfo[Service.RECEIVING_INFO_KEY.WIFI_MACADDR].ToString(),
                     Properties.Resources.ToolTip_MacAddress,
-                    receivingInfo[Service.RECEIVING_INFO_KEY.Rssi].ToString(),
+                    receivingInfo[Service.RECEIVING_INFO_KEY.WIFI_RSSI].ToString(),
                     Properties.Resources.ToolTip_RSSI
                     ));
 
 
                 //基本情報更新
-                string macAddress = receivingInfo[Service.RECEIVING_INFO_KEY.Mac].ToString();
-                string ipAddress = receivingInfo[Service.RECEIVING_INFO_KEY.Ip].ToString();
+                string macAddress = receivingInfo[Service.RECEIVING_INFO_KEY.MACADDRESS].ToString();
+                string ipAddress = receivingInfo[Service.RECEIVING_INFO_KEY.IPADDRESS].ToString();
                 // These are unboxing casts, so the values must be boxed exactly as long, float and
                 // DateTime. A boxed int under Capacity throws InvalidCastException, and a missing
                 // key throws KeyNotFoundException. Either one faults the returned task.
-                long capacity = (long)receivingInfo[Service.RECEIVING_INFO_KEY.Capacity];
-                float usedPercent = (float)receivingInfo[Service.RECEIVING_INFO_KEY.Used];
-                string lastReceiveDttm = ((DateTime)receivingInfo[Service.RECEIVING_INFO_KEY.LastReceive]).ToString("yyyy/MM/dd HH:mm");
+                long capacity = (long)receivingInfo[Service.RECEIVING_INFO_KEY.TOTALSIZE];
+                float usedPercent = (float)receivingInfo[Service.RECEIVING_INFO_KEY.USEDPERCENT];
+                string lastReceiveDttm = ((DateTime)receivingInfo[Service.RECEIVING_INFO_KEY.CREATEDATETIME]).ToString("yyyy/MM/dd HH:mm");
 
                 if (connectStatus == 2 || connectStatus == 3)
                 {

@@ -49,9 +49,7 @@ namespace WLSDMonitor.Forms.View
         {
             InitializeComponent();
 
-            // The version is read from Util.CurrentAssembly, not Common.CurrentAssembly as in
-            // HigherVersion.
-            this.appNameLabel.Content = $"WLSDMonitor {Util.CurrentAssembly.Major}.{Util.CurrentAssembly.Minor}.{Util.CurrentAssembly.Build}";
+            this.appNameLabel.Content = $"WLSDMonitor {Common.CurrentAssembly.Major}.{Common.CurrentAssembly.Minor}.{Common.CurrentAssembly.Build}";
             this.Closing += Window_Closing;
         }
 

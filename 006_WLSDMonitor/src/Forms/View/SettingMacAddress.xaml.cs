@@ -211,13 +211,13 @@ namespace WLSDMonitor.Forms.View
             proc.StartInfo.FileName = exeName;
             // Arguments are the quoted spec path and a window position offset from the main
             // window; e.g. Left 100 and Top 50 give "<path>" 90 60.
-            proc.StartInfo.Arguments = string.Format("{0} {1} {2}", "\"" + selectedFile + "\"", WLSDMonitor.Properties.Settings.Default.MainWindow_Left - 10, WLSDMonitor.Properties.Settings.Default.MainWindow_Top + 10);
+            proc.StartInfo.Arguments = string.Format("{0} {1} {2}", "\"" + selectedFile + "\"", global::WLSDMonitor.Properties.Settings.Default.MainWindow_Left - 10, global::WLSDMonitor.Properties.Settings.Default.MainWindow_Top + 10);
 
             try
             {
                 if (!proc.Start())
                 {
-                    MessageBox messageBoxDialog = new MessageBox(string.Format(WLSDMonitor.Properties.Resources.ErrMsgTitleContent, Common.CurrentAssembly.Title), WLSDMonitor.Properties.Resources.WLSDWriterExeErrContent, false, 2);
+                    MessageBox messageBoxDialog = new MessageBox(string.Format(global::WLSDMonitor.Properties.Resources.ErrMsgTitleContent, Common.CurrentAssembly.Title), global::WLSDMonitor.Properties.Resources.WLSDWriterExeErrContent, false, 2);
                     messageBoxDialog.Owner = Window.GetWindow(this);
                     messageBoxDialog.ShowDialog();
 
@@ -254,7 +254,7 @@ namespace WLSDMonitor.Forms.View
             }
             catch
             {
-                MessageBox messageBoxDialog = new MessageBox(string.Format(WLSDMonitor.Properties.Resources.ErrMsgTitleContent, Common.CurrentAssembly.Title), WLSDMonitor.Properties.Resources.WLSDWriterExeErrContent, false, 2);
+                MessageBox messageBoxDialog = new MessageBox(string.Format(global::WLSDMonitor.Properties.Resources.ErrMsgTitleContent, Common.CurrentAssembly.Title), global::WLSDMonitor.Properties.Resources.WLSDWriterExeErrContent, false, 2);
                 messageBoxDialog.Owner = Window.GetWindow(this);
                 messageBoxDialog.ShowDialog();
 

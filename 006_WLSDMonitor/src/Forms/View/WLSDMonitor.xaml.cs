@@ -29,6 +29,7 @@ namespace WLSDMonitor.Forms.View
             _SideMenu.SettingClicked += _SideMenu_SettingClicked;
             _SideMenu.ManualClicked += _SideMenu_ManualClicked;
             _SideMenu.VersionClicked += _SideMenu_VersionClicked;
+            sideMenuGrid.Children.Add(_SideMenu);
             // The startup option is copied into app settings before the first page is created.
             _SaveIsDevideByDepartment( );
             userControlGrid.Children.Clear();

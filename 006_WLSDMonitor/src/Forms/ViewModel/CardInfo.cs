@@ -10,6 +10,7 @@ using WLSDMonitor.Forms.View;
 using WLSDMonitor.Properties;
 using Application = System.Windows.Application;
 using MessageBox = WLSDMonitor.Forms.View.MessageBox;
+using Settings = WLSDMonitor.Properties.Settings;
 using Timer = System.Timers.Timer;
 
 namespace WLSDMonitor.Forms.ViewModel;

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using ManagedWifi;
 
 namespace WLSDMonitor.Forms.View.AddCardWizard
 {

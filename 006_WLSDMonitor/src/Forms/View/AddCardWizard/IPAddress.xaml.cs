@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using WLSDManagerLib;
-using WLSDProcessLib.CardInfo;
 using Resources = WLSDManagerLib.Properties.Resources;
 
 namespace WLSDMonitor.Forms.View.AddCardWizard
@@ -14,9 +13,9 @@ namespace WLSDMonitor.Forms.View.AddCardWizard
         /// passed for the IP address and subnet mask. The gateway passes 0 as its minimum, so
         /// _MinMess can never come back for it.
         /// </summary>
-        private string _OnlyNumMess = Resources.ValidationRule_OnlyNum;
-        private string _MinMess = string.Format(Resources.ValidationRule_MinValue_Digit, 1);
-        private string _MaxMess = string.Format(Resources.ValidationRule_MaxValue_Digit, 3);
+        private string _OnlyNumMess = WLSDManagerLib.Properties.Resources.ValidationRule_OnlyNum;
+        private string _MinMess = string.Format(WLSDManagerLib.Properties.Resources.ValidationRule_MinValue_Digit, 1);
+        private string _MaxMess = string.Format(WLSDManagerLib.Properties.Resources.ValidationRule_MaxValue_Digit, 3);
 
         public IPAddress()
         {

@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using NativeWifi;
 using WLSDMonitor.Properties;
-using WLSDManagerLib.Types;
 
 namespace WLSDMonitor.Forms.View.AddCardWizard
 {

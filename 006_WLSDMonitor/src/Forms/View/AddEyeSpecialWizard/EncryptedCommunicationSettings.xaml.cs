@@ -1,5 +1,4 @@
 using WLSDManagerLib.WLSDCard;
-using WLSDManagerLib.Logging;
 
 using System.Windows;
 using System.Windows.Controls;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using WLSDManagerLib.WLSDCard;
-using WLSDManagerLib.Logging;
 
 
 using System.Windows;
