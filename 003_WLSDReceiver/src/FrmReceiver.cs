@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using System.ServiceModel;
 using WLSDManagerLib;
 using WLSDManagerLib.WLSDCard;
-using WLSDManagerLib.Model;
 using WLSDManagerLib.Equipment.Log;
 using WLSDManagerLib.WLSDCard.API;
 using WLSDManagerLib.WLSDCard.API.Command;
@@ -110,7 +109,7 @@ namespace WLSDReceiver
                 _Receiver = new CardReceiver(_WLSDCardSpec, _WLSDCardSettings);
 
                 //Senderとしてカードの情報が取得できない場合受信処理へ移動しない
-                if (_Receiver.ReceivingStat == CardReceiver.EnumReceivingStat.NotModeNotReceiver)
+                if (_Receiver.ReceivingStat == CardReceiver.EnumReceivingStat.Error)
                 {
                     // Environment.Exit ends the whole process at once with exit code 0. No
                     // handlers have been attached yet, so nothing about this receiver is logged.
@@ -284,28 +283,28 @@ namespace WLSDReceiver
         {
             switch (cgiType)
             {
-                case WLSDManagerLib.WLSDCard.API.VendorCgiType.GetWLANBaseSettings:
+                case WLSDManagerLib.WLSDCard.API.VendorCgiType.Op102:
                     return "カメラ基本情報の取得（Vendor.cgi?op=102）";
 
-                case WLSDManagerLib.WLSDCard.API.VendorCgiType.GetWLANCardStorage:
+                case WLSDManagerLib.WLSDCard.API.VendorCgiType.Op207:
                     return "カード空き容量情報の取得（Vendor.cgi?op=207）";
 
-                case WLSDManagerLib.WLSDCard.API.VendorCgiType.SenderQueryIdentification:
+                case WLSDManagerLib.WLSDCard.API.VendorCgiType.Op300:
                     return "カメラ識別情報の取得（Vendor.cgi?op=300）";
 
-                case WLSDManagerLib.WLSDCard.API.VendorCgiType.SenderQueryState:
+                case WLSDManagerLib.WLSDCard.API.VendorCgiType.Op301:
                     return "カメラステータス情報の取得（Vendor.cgi?op=301）";
 
-                case WLSDManagerLib.WLSDCard.API.VendorCgiType.SetReceiverSpecifications:
+                case WLSDManagerLib.WLSDCard.API.VendorCgiType.Op302:
                     return "カメラ基本情報の送信（Vendor.cgi?op=302）";
 
-                case WLSDManagerLib.WLSDCard.API.VendorCgiType.ReceiverQuery:
+                case WLSDManagerLib.WLSDCard.API.VendorCgiType.Op303:
                     return "カメラ照会情報の要求（Vendor.cgi?op=303）";
 
-                case WLSDManagerLib.WLSDCard.API.VendorCgiType.SendReceiverQueryRequest:
+                case WLSDManagerLib.WLSDCard.API.VendorCgiType.Op304:
                     return "カメラ照会情報への回答送信（Vendor.cgi?op=304）";
 
-                case WLSDManagerLib.WLSDCard.API.VendorCgiType.GetBSSIDOfAP:
+                case WLSDManagerLib.WLSDCard.API.VendorCgiType.Op305:
                     return "無線AP接続状況の取得（Vendor.cgi?op=305）";
 
                 // Types without a display name give an empty string. The success and failure
@@ -449,15 +448,15 @@ namespace WLSDReceiver
 
             switch (status)
             {
-                case CardReceiver.EnumReceiveAbortStat.BSSIDNotConnected:
+                case CardReceiver.EnumReceiveAbortStat.CameraIdentityCantGet:
                     msg = "カメラ識別情報を取得できないため受信処理を中断します。";
                     break;
 
-                case CardReceiver.EnumReceiveAbortStat.CantGetIDTypeCamera:
+                case CardReceiver.EnumReceiveAbortStat.CameraStatusCantGet:
                     msg = "カメラステータス情報を取得できない受信処理を中断します。";
                     break;
 
-                case CardReceiver.EnumReceiveAbortStat.MonitorSettingIsCanceled:
+                case CardReceiver.EnumReceiveAbortStat.Interupted:
                     msg = "受信処理の強制中断指定がありました。";
                     break;
 
@@ -502,17 +501,17 @@ namespace WLSDReceiver
             switch (status)
             {
                 //問合せTransferQueryRequestでエラーが発生した場合
-                case CardReceiver.EnumInquiryAbortStat.FailureTransferQueryRequest:
+                case CardReceiver.EnumInquiryAbortStat.ErrorHasOccured:
                     msg = "ファイルリスト照会中にエラーが発生しました。ファイルリスト照会処理を中断します。";
                     break;
 
                 //自動取込設定が無効な場合
-                case CardReceiver.EnumInquiryAbortStat.NotUseAutoCapture:
+                case CardReceiver.EnumInquiryAbortStat.InvalidAutoReceive:
                     msg = "自動取込が無効に設定されているためファイルリスト照会処理を中断します。";
                     break;
 
                 //問合せ再試行の条件を満たさなかった場合（リトライ可能回数外になったor接続先「起動画面」「管理カード」のどちらかでない）
-                case CardReceiver.EnumInquiryAbortStat.NoMoreRetry:
+                case CardReceiver.EnumInquiryAbortStat.ReachedMaxRetry:
                     msg = "問合せ再試行回数が最大数に達したためファイルリスト照会処理を中断します。";
                     break;
 
@@ -671,15 +670,15 @@ namespace WLSDReceiver
 
             switch (result)
             {
-                case CardReceiver.EnumDisconectLANResult.DisconnectSuccess:
+                case CardReceiver.EnumDisconectLANResult.Success:
                     msg = "WLSDカードの無線LANを切断しました。";
                     break;
 
-                case CardReceiver.EnumDisconectLANResult.DisconnectFailure:
+                case CardReceiver.EnumDisconectLANResult.Failure:
                     msg = "WLSDカードの無線LAN切断に失敗しました。";
                     break;
 
-                case CardReceiver.EnumDisconectLANResult.DisconnectError:
+                case CardReceiver.EnumDisconectLANResult.Error:
                     msg = "WLSDカードの無線LAN切断でエラーがありました。";
                     break;
                     
@@ -711,11 +710,11 @@ namespace WLSDReceiver
 
             switch (stat)
             {
-                case CardReceiver.EnumVendorCGICancelStat.DebugStatInputErr:
+                case CardReceiver.EnumVendorCGICancelStat.BadDebugInput:
                     reason = "デバッグ画面での入力パラメータ不正です";
                     break;
 
-                case CardReceiver.EnumVendorCGICancelStat.SenderIDTypeErr:
+                case CardReceiver.EnumVendorCGICancelStat.BadIDKind:
                     reason = "Vendor.cgi?op=303のレスポンスでIDの種類「0」が返されました";
                     break;
 

@@ -32,7 +32,7 @@ namespace WLSDReceiver
             settings = WLSDCardSettings.Load();
 
             // ログ出力設定の初期化
-            LogWriter.Init("General", WLSDDefine.DocFolder, string.Empty, LogWriter.OutputTerm.PerMonth, LogWriter.OutputLevel.Detail);
+            LogWriter.Init("General", WLSDDefine.DocFolder, string.Empty, LogWriter.OutputTerm.Monthly, LogWriter.OutputLevel.Debug);
 
             LogWriter.EmptyLine();
             // Written before the settings file is read, so it lands in the monthly general log
@@ -92,7 +92,7 @@ namespace WLSDReceiver
             WLSDDefine.ResetDocFolder(Path.Combine(WLSDDefine.DocFolder, spec.WLSDMonitorSetting.MacAddress));
 
             // ログ出力設定の更新
-            LogWriter.Init(string.Empty, Path.Combine(WLSDDefine.ReceiverLogFolder), string.Empty, LogWriter.OutputTerm.PerDay, spec.WLSDMonitorSetting.LogLevel);
+            LogWriter.Init(string.Empty, Path.Combine(WLSDDefine.ReceiverLogFolder), string.Empty, LogWriter.OutputTerm.Daily, spec.WLSDMonitorSetting.LogLevel);
             // Entries from here go to the daily receiver log at the file's log level.
             LogWriter.EmptyLine();
             LogWriter.Write(new string('=', 100));
