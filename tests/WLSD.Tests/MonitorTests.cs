@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Text;
 using System.Threading.Tasks;
+using WLSDMonitor.Common;
 using WLSDMonitor.Forms.Model;
 using WLSDProcessLib.IPC;
 using Xunit;
@@ -41,5 +44,28 @@ namespace WLSD.Tests
             Assert.Contains("6GB/8GB", basic);
             Assert.Contains("2024/05/06 07:08", basic);
         }
-    }
+    
+        /// <summary>Feeds a downloaded version list (WLSDMonitor is 3.0.0) to the update check.</summary>
+        private static (List<UpdateCheck.VersionInfo> found, string error) CheckVersionList(string text)
+        {
+            var check = new UpdateCheck();
+            (List<UpdateCheck.VersionInfo> found, string error) result = (null, null);
+            check.OnFoundUpdateInfo += (s, list) => result.found = list;
+            check.OnNotFoundUpdateInfo += (s, message) => result.error = message;
+            typeof(UpdateCheck).GetMethod("dl_OnDownloadDataComplete", BindingFlags.NonPublic | BindingFlags.Instance)
+                               .Invoke(check, new object[] { null, Encoding.UTF8.GetBytes(text), false });
+            return result;
+        }
+
+        [Fact]
+        public void UpdateCheckListsOnlyNewerVersions()
+        {
+            var newer = CheckVersionList("\uFEFF3,0,0,WLSDMonitor,2024/01/01,http://localhost/a\r\n3,1,0,WLSDMonitor,2024/06/01,http://localhost/b\r\n2,9,9,WLSDMonitor,2023/01/01,http://localhost/c\r\nbad line\r\n").found;
+            Assert.Equal("1", Assert.Single(newer).Minor);
+
+            Assert.Empty(CheckVersionList("3,0,0,WLSDMonitor,2024/01/01,http://localhost/a\n").found);
+            Assert.NotNull(CheckVersionList("3,x,0,WLSDMonitor,2024/01/01,http://localhost/a\n").error);
+            Assert.NotNull(CheckVersionList("no line break").error);
+        }
+}
 }
