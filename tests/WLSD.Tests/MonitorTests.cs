@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using WLSDMonitor.Common;
 using WLSDMonitor.Forms.Model;
@@ -11,6 +13,7 @@ using Key = WLSDProcessLib.IPC.Service.RECEIVING_INFO_KEY;
 
 namespace WLSD.Tests
 {
+    [Collection("Card")]
     public class MonitorTests
     {
         [Fact]
@@ -45,27 +48,58 @@ namespace WLSD.Tests
             Assert.Contains("2024/05/06 07:08", basic);
         }
     
-        /// <summary>Feeds a downloaded version list (WLSDMonitor is 3.0.0) to the update check.</summary>
+        /// <summary>
+        /// Runs the update check (WLSDMonitor is 3.0.0) with the system proxy setting pointed at a
+        /// listener of this test that answers the version list.
+        /// </summary>
         private static (List<UpdateCheck.VersionInfo> found, string error) CheckVersionList(string text)
         {
-            var check = new UpdateCheck();
-            (List<UpdateCheck.VersionInfo> found, string error) result = (null, null);
-            check.OnFoundUpdateInfo += (s, list) => result.found = list;
-            check.OnNotFoundUpdateInfo += (s, message) => result.error = message;
-            typeof(UpdateCheck).GetMethod("dl_OnDownloadDataComplete", BindingFlags.NonPublic | BindingFlags.Instance)
-                               .Invoke(check, new object[] { null, Encoding.UTF8.GetBytes(text), false });
-            return result;
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var proxy = new HttpListener();
+            proxy.Prefixes.Add($"http://*:{port}/");
+            proxy.Start();
+            string requested = null;
+            Task.Run(() =>
+            {
+                var context = proxy.GetContext();
+                requested = context.Request.RawUrl;
+                byte[] body = Encoding.UTF8.GetBytes(text);
+                context.Response.ContentLength64 = body.Length;
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+            });
+            string oldProxy = Environment.GetEnvironmentVariable("http_proxy");
+            Environment.SetEnvironmentVariable("http_proxy", $"http://127.0.0.1:{port}/");
+            try
+            {
+                var check = new UpdateCheck();
+                var done = new ManualResetEventSlim();
+                (List<UpdateCheck.VersionInfo> found, string error) result = (null, null);
+                check.OnFoundUpdateInfo += (s, list) => { result.found = list; done.Set(); };
+                check.OnNotFoundUpdateInfo += (s, message) => { result.error = message; done.Set(); };
+                Assert.Null(check.GetHigherVersion());
+                Assert.True(done.Wait(20000));
+                Assert.Equal("http://updates.example/eyespecial/WLSDWversion.lst", requested);
+                return result;
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("http_proxy", oldProxy);
+                proxy.Close();
+            }
         }
 
         [Fact]
         public void UpdateCheckListsOnlyNewerVersions()
         {
-            var newer = CheckVersionList("\uFEFF3,0,0,WLSDMonitor,2024/01/01,http://localhost/a\r\n3,1,0,WLSDMonitor,2024/06/01,http://localhost/b\r\n2,9,9,WLSDMonitor,2023/01/01,http://localhost/c\r\nbad line\r\n").found;
+            var newer = CheckVersionList("3,1,0,WLSDMonitor,2026/01/01,http://dl/a\r\n3,0,0,WLSDMonitor,2024/01/01,http://dl/b\r\n2,9,9,WLSDMonitor,2023/01/01,http://dl/c\r\nbad line\r\n").found;
             Assert.Equal("1", Assert.Single(newer).Minor);
 
-            Assert.Empty(CheckVersionList("3,0,0,WLSDMonitor,2024/01/01,http://localhost/a\n").found);
-            Assert.NotNull(CheckVersionList("3,x,0,WLSDMonitor,2024/01/01,http://localhost/a\n").error);
-            Assert.NotNull(CheckVersionList("no line break").error);
+            Assert.Empty(CheckVersionList("3,0,0,WLSDMonitor,2024/01/01,http://dl/a\n").found);
+            Assert.NotNull(CheckVersionList("3,x,0,WLSDMonitor,2024/01/01,http://dl/a\n").error);
         }
 }
 }

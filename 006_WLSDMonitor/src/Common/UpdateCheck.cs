@@ -100,10 +100,11 @@ namespace WLSDMonitor.Common
 
                 str = Encoding.UTF8.GetString(stream);
                 // BOM対応
-                if (str.StartsWith("\uFEFF"))
+                if (str.StartsWith("\uFEFF", StringComparison.Ordinal))
                 {
                     // GetString keeps a leading byte-order mark, which would make double.Parse
-                    // reject the first field and fail the whole check.
+                    // reject the first field and fail the whole check. The comparison is ordinal:
+                    // a culture comparison ignores U+FEFF and would cut the first character of any text.
                     str = str.Substring(1);
                 }
 
