@@ -72,7 +72,11 @@ namespace WLSDMonitor.Forms.View
             if (_Update())
             {
                 // 該当設定保存
+                // Save encrypts the network key in this object, which the card view keeps and may
+                // save again: the plain key is put back, as the writers do.
+                var key = _CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY;
                 _CardSpec.Save();
+                _CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY = key;
                 _CardSettings.AddCard(_CardSpec);
                 Close();
             }

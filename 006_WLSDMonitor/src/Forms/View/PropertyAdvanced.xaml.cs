@@ -63,7 +63,11 @@ namespace WLSDMonitor.Forms.View
             if (_Update())
             {
                 // 設定ファイルに保存する。
+                // Save encrypts the network key in this object, which the card view keeps and may
+                // save again: the plain key is put back, as the writers do.
+                var key = _CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY;
                 _CardSpec.Save();
+                _CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY = key;
 
                 // メモリ上に登録する。
                 _CardSettings.AddCard(_CardSpec);

@@ -111,7 +111,11 @@ namespace WLSDMonitor.Forms.View
                 string appInfo = Guid.NewGuid().ToString("N").Substring(0, 16);
                 _CardSpec.WLSDCardSetting.CONFIG.APPINFO = appInfo;
                 //設定ファイル保存
+                // Save encrypts the network key in this object; the plain key is put back, as the
+                // writers do, for the next OK when the writer fails and the window stays open.
+                var key = _CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY;
                 _CardSpec.Save();
+                _CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY = key;
 
                 // The writer reads the file just saved; on a nonzero exit code it restores the
                 // backups taken above.

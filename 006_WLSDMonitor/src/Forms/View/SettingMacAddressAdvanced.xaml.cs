@@ -148,8 +148,11 @@ namespace WLSDMonitor.Forms.View
                 _CardSpec.WLSDCardSetting.CONFIG.APPINFO = guid;
 
                 // The spec must be saved before the writer runs, since the writer reads this XML
-                // file.
+                // file. Save encrypts the network key in this object; the plain key is put back, as
+                // the writers do, for the next OK when the writer fails and the window stays open.
+                var key = _CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY;
                 _CardSpec.Save();
+                _CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY = key;
 
                 //書き込み実行
                 if (_ExecuteWriter(bkCardSpec, bkCardSettings))

@@ -558,8 +558,11 @@ namespace WLSDMonitor.Forms.View.AddCardWizard
             _CardSpec.WLSDMonitorSetting.Equipment_WPS = "0";
 
             // This runs before _ExecuteWriter, which hands the writer the card's spec file path
-            // built from MacAddress.
+            // built from MacAddress. Save encrypts the network key in this object; the plain key is
+            // put back, as the writers do, for the next try when the writer can't be started.
+            var key = _CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY;
             _CardSpec.Save();
+            _CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY = key;
             _CardSettings.AddCard(_CardSpec);
             _CardSpec.AddCardStatus();
         }
