@@ -66,6 +66,15 @@ namespace WLSDWriter.Properties {
         }
         
         /// <summary>
+        ///   書き込みが完了しました。 に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string CompleteTextBlockContent {
+            get {
+                return ResourceManager.GetString("CompleteTextBlockContent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   SDカードをパソコンに挿入してください。 に類似しているローカライズされた文字列を検索します。
         /// </summary>
         public static string DescriptionContent_Insert {
@@ -116,6 +125,15 @@ namespace WLSDWriter.Properties {
         public static string ErrMsgTitleContent {
             get {
                 return ResourceManager.GetString("ErrMsgTitleContent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   書き込みに失敗しました。 に類似しているローカライズされた文字列を検索します。
+        /// </summary>
+        public static string ErrorTextBlockContent {
+            get {
+                return ResourceManager.GetString("ErrorTextBlockContent", resourceCulture);
             }
         }
         

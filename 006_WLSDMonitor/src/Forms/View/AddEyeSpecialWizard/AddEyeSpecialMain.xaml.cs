@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
-using System.Globalization;
 using System.Reflection;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Navigation;
-using WLSDManagerLib.Equipment.Validate;
 using WLSDManagerLib.WLSDCard;
 using WLSDMonitor.Common;
 
@@ -256,7 +255,9 @@ namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
         private bool _IsCheck()
         {
             var page = (Check)this.inputFrame.Content;
-            return page.ConnectedToNetwork && page.SSIDNetworkKey;
+            page.connectedToNetworkCheckBox.GetBindingExpression(CheckBox.IsCheckedProperty).UpdateSource();
+            page.SSIDNetworkKeyCheckBox.GetBindingExpression(CheckBox.IsCheckedProperty).UpdateSource();
+            return !Validation.GetHasError(page.connectedToNetworkCheckBox) && !Validation.GetHasError(page.SSIDNetworkKeyCheckBox);
         }
 
         private void _SaveConnectMode()
@@ -270,7 +271,8 @@ namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
             var page = (MacAddress)this.inputFrame.Content;
             var macAddress = page.macAddressTextBox.Text.Replace(":", "");
             page.macAddressTextBox.Text = macAddress;
-            if (!new InputValidationRule(max: 12, min: 12, onlyHexadecimal: true, notEmpty: true).Validate(macAddress, CultureInfo.CurrentCulture).IsValid)
+            page.macAddressTextBox.GetBindingExpression(TextBox.TextProperty).UpdateSource();
+            if (Validation.GetHasError(page.macAddressTextBox))
                 return false;
 
             if (this._IsExistMacAddress(macAddress))
@@ -331,7 +333,8 @@ namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
         private bool _SaveMachineDescription()
         {
             var page = (MachineDescription)this.inputFrame.Content;
-            if (string.IsNullOrEmpty(page.cardDescriptionTextBox.Text))
+            page.cardDescriptionTextBox.GetBindingExpression(TextBox.TextProperty).UpdateSource();
+            if (Validation.GetHasError(page.cardDescriptionTextBox))
                 return false;
 
             _CardSpec.WLSDMonitorSetting.CardDescription = page.cardDescriptionTextBox.Text;
@@ -354,7 +357,11 @@ namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
             _CardSpec.WLSDMonitorSetting.Equipment_Type = "1";
             _CardSpec.WLSDMonitorSetting.Equipment_WPS = "0";
 
+            // Save encrypts the network key in this object; the plain key is put back, as the
+            // writers do, for the next try when the writer can't be started.
+            var key = _CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY;
             _CardSpec.Save();
+            _CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY = key;
             _CardSettings.AddCard(_CardSpec);
             _CardSpec.AddCardStatus();
         }

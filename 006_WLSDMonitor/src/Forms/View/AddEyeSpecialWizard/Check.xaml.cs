@@ -16,8 +16,8 @@ namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
         public Check()
         {
             InitializeComponent();
-            // The page is its own DataContext; IsChecked binds two-way by default, so ticking a
-            // box writes to its property.
+            // The page is its own DataContext; the check boxes write to their properties when
+            // Next updates the bindings.
             this.DataContext = this;
         }
     }
