@@ -278,7 +278,6 @@ namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
             if (this._IsExistMacAddress(macAddress))
                 return false;
 
-            _CardSpec.WLSDMonitorSetting.MacAddress = macAddress;
             return true;
         }
 
@@ -337,7 +336,6 @@ namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
             if (Validation.GetHasError(page.cardDescriptionTextBox))
                 return false;
 
-            _CardSpec.WLSDMonitorSetting.CardDescription = page.cardDescriptionTextBox.Text;
             int code;
             _CardSpec.WLSDMonitorSetting.DepartmentCode = (_CardSettings.IsDevideByDepartment && int.TryParse(page.departmentCodeTextBox.Text, out code)) ? code : 0;
             _CardSpec.WLSDMonitorSetting.DepartmentDescription = page.departmentDescriptionTextBox.Text;
