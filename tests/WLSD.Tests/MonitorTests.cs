@@ -98,8 +98,9 @@ namespace WLSD.Tests
             var newer = CheckVersionList("3,1,0,WLSDMonitor,2026/01/01,http://dl/a\r\n3,0,0,WLSDMonitor,2024/01/01,http://dl/b\r\n2,9,9,WLSDMonitor,2023/01/01,http://dl/c\r\nbad line\r\n").found;
             Assert.Equal("1", Assert.Single(newer).Minor);
 
-            Assert.Empty(CheckVersionList("3,0,0,WLSDMonitor,2024/01/01,http://dl/a\n").found);
+            Assert.Empty(CheckVersionList("\uFEFF3,0,0,WLSDMonitor,2024/01/01,http://dl/a\n").found);
             Assert.NotNull(CheckVersionList("3,x,0,WLSDMonitor,2024/01/01,http://dl/a\n").error);
+            Assert.NotNull(CheckVersionList("no line break").error);
         }
 }
 }
