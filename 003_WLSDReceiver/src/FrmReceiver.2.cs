@@ -325,7 +325,7 @@ namespace WLSDReceiver
 		/// </summary>
 		private void _Receiver_OnReveiverExit()
 		{
-			Close();
+			BeginInvoke(new MethodInvoker(Close));
 		}
 
 		/// <summary>
@@ -986,7 +986,7 @@ namespace WLSDReceiver
 				e.Message));
 			// Closing the form after a shutdown ends this hidden window in the same way as
 			// OnReceiverExit does.
-			this.Close();
+			this.BeginInvoke(new MethodInvoker(this.Close));
 		}
 		#endregion
 
