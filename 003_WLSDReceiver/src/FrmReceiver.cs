@@ -389,7 +389,7 @@ namespace WLSDReceiver
         {
             // Raised when the receive loop ends. Closing the form is how the receiver application
             // finishes.
-            Close();
+            BeginInvoke(new MethodInvoker(Close));
         }
 
         /// <summary>
@@ -827,7 +827,7 @@ namespace WLSDReceiver
             LogWriter.Write(string.Format("[{0}] 想定外のエラーにより受信モジュールの監視ループを外れました。アプリケーションを終了します。（エラー：{1}）", receiver.CardSpec.WLSDMonitorSetting.CardDetailName, e.Message));
             // The monitoring loop has exited on an unexpected exception. The form is closed so the
             // application ends rather than staying resident without a working receiver.
-            Close();
+            BeginInvoke(new MethodInvoker(Close));
         }
 
         #endregion
