@@ -171,8 +171,10 @@ namespace WLSDManagerLib.Equipment.Log
 			foreach (var file in files)
 			{
 				string name = Path.GetFileNameWithoutExtension(file);
-				// The date is read from the first eight characters of the file name, so pruning
-				// only works when LogFileName is empty; a missing year, month or day is filled
+				if (!string.IsNullOrEmpty(LogFileName) && name.StartsWith(LogFileName, StringComparison.Ordinal))
+					name = name.Substring(LogFileName.Length);
+				// The date is read from the first eight characters after the LogFileName prefix;
+				// a missing year, month or day is filled
 				// from dtm.
 				string dateStr = string.Format("{0}{1}{2}",
 					name.Length >= 4 ? name.Substring(0, 4) : dtm.ToString("yyyy"),
