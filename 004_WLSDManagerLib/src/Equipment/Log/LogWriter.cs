@@ -115,8 +115,8 @@ namespace WLSDManagerLib.Equipment.Log
         }
 
         /// <summary>
-        /// Deletes top-level files carrying the current extension whose name begins with a date
-        /// earlier than today minus 30 days.
+        /// Deletes top-level files carrying the current extension whose name, after the file name
+        /// prefix, begins with a date earlier than today minus 30 days.
         /// </summary>
         public static void DeleteOld(string term)
         {
@@ -135,6 +135,10 @@ namespace WLSDManagerLib.Equipment.Log
             {
                 // ファイル名。
                 string fileName = Path.GetFileNameWithoutExtension(filePath);
+                if (!string.IsNullOrEmpty(LogFileName) && fileName.StartsWith(LogFileName, StringComparison.OrdinalIgnoreCase))
+                {
+                    fileName = fileName.Substring(LogFileName.Length);
+                }
 
                 // Missing parts are filled from today, so "201405" on the 23rd is read as
                 // 20140523. Names that do not parse as yyyyMMdd are kept.
