@@ -29,7 +29,7 @@ namespace WLSDManagerLib.Equipment.Util
 
             try
             {
-                index = _GetFileIndex(dir, file);
+                index = _GetFileIndex(string.IsNullOrEmpty(dir) ? "." : dir, file);
                 if (index != string.Empty)
                 {
                     fn = fn + string.Format("({0})", index);
@@ -40,7 +40,7 @@ namespace WLSDManagerLib.Equipment.Util
             }
             catch
             {
-                return f;
+                throw;
             }
         }
 
@@ -59,7 +59,7 @@ namespace WLSDManagerLib.Equipment.Util
             int index = 2;
             string ret = string.Empty;
 
-            string[] fi = Directory.GetFiles(dirPath, search, SearchOption.AllDirectories);
+            string[] fi = Directory.GetFiles(dirPath, search, SearchOption.TopDirectoryOnly);
 
             foreach (var v in fi)
             {
