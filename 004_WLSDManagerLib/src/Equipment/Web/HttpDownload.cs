@@ -99,6 +99,8 @@ namespace WLSDManagerLib.Equipment.Web
         {
             try
             {
+                _Web.DownloadDataCompleted -= new DownloadDataCompletedEventHandler(web_DownloadDataCompleted);
+                _Web.DownloadProgressChanged -= new DownloadProgressChangedEventHandler(web_DownloadProgressChanged);
                 _Web.DownloadDataCompleted += new DownloadDataCompletedEventHandler(web_DownloadDataCompleted);
                 _Web.DownloadProgressChanged += new DownloadProgressChangedEventHandler(web_DownloadProgressChanged);
                 _Web.Encoding = enc;
