@@ -78,7 +78,7 @@ namespace CardStub
                 case "vendor.cgi?102": text = string.Join(",", _Mac(), _Mac().Substring(6), FirmwareVersion, ModelType); break;
                 case "vendor.cgi?207": text = _Capacity(); break;
                 case "vendor.cgi?300": text = CameraType; break;
-                case "vendor.cgi?301": text = "0,1,0,,"; break;
+                case "vendor.cgi?301": text = "301,0,1,0,,"; break;
                 case "vendor.cgi?302": text = "OK"; break;
                 case "vendor.cgi?303": text = ",0,,"; break;
                 case "vendor.cgi?304": text = "OK"; break;

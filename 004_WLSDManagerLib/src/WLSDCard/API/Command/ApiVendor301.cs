@@ -99,11 +99,11 @@ namespace WLSDManagerLib.WLSDCard.API.Command
 
                 // "301,<アクションフラグ>,<基本情報確認状態>,<WifiPowerManaging:WifiPD電源管理有効設定>,<EVに表示させるUserID>,<reserved>"
                 var result = responseLine.Split(',');
-                ActionFlg = result[0];
-                BasicInfoActiontFlg = result[1];
-                WifiPowerManaging = result[2];
-                UserID = result[3];
-                Reserved = result[4];
+                ActionFlg = result[1];
+                BasicInfoActiontFlg = result[2];
+                WifiPowerManaging = result[3];
+                UserID = result[4];
+                Reserved = result[5];
 
                 return true;
             }
