@@ -80,7 +80,7 @@ namespace CardStub
                 case "vendor.cgi?300": text = CameraType; break;
                 case "vendor.cgi?301": text = "301,0,1,0,,"; break;
                 case "vendor.cgi?302": text = "OK"; break;
-                case "vendor.cgi?303": text = ",0,,"; break;
+                case "vendor.cgi?303": text = "303,,0,,"; break;
                 case "vendor.cgi?304": text = "OK"; break;
                 case "vendor.cgi?305":
                     text = string.Join(",", config.ContainsKey("APPMODE") ? config["APPMODE"] : "0", "-40",

@@ -66,10 +66,10 @@ namespace WLSDManagerLib.WLSDCard.API.Command
 
                 // "303,<USER_ID>,<ID種別>,<ID番号>,<reserved>"
                 var result = responseLine.Split(',');
-                UserID = result[0];
-                IDKind = result[1];
-                IDNum = result[2];
-                SharedMemoryReserved = result[3];
+                UserID = result[1];
+                IDKind = result[2];
+                IDNum = result[3];
+                SharedMemoryReserved = result[4];
 
                 return true;
             }
