@@ -83,7 +83,7 @@ namespace CardStub
                 case "vendor.cgi?303": text = "303,,0,,"; break;
                 case "vendor.cgi?304": text = "OK"; break;
                 case "vendor.cgi?305":
-                    text = string.Join(",", config.ContainsKey("APPMODE") ? config["APPMODE"] : "0", "-40",
+                    text = string.Join(",", "305", config.ContainsKey("APPMODE") ? config["APPMODE"] : "0", "-40",
                                        config.ContainsKey("APPSSID") ? config["APPSSID"] : string.Empty, _Mac());
                     break;
                 case "command.cgi?100": text = _List(args.ContainsKey("DIR") ? args["DIR"] : string.Empty); break;

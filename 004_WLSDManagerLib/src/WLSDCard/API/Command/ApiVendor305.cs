@@ -66,10 +66,10 @@ namespace WLSDManagerLib.WLSDCard.API.Command
 
                 // "305,<アプリモード(ゼロフィル2桁)>,DDDdB(受信レベル：単位DDdB（台形），無線LAN未接続1000固定),<SSID>,<MACアドレス[AA-BB-CC-DD-EE-FF]:ハイフン付・大文字
                 var result = responseLine.Split(',');
-                Mode = result[0];
-                RSSI = result[1];
-                SSID = result[2];
-                MacAddress = result[3];
+                Mode = result[1];
+                RSSI = result[2];
+                SSID = result[3];
+                MacAddress = result[4];
 
                 return true;
             }
