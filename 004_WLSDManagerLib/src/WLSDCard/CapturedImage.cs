@@ -76,6 +76,8 @@ namespace WLSDManagerLib.WLSDCard
             {
                 if (x.CapturedDttm < y.CapturedDttm)
                     return -1;
+                else if (x.CapturedDttm > y.CapturedDttm)
+                    return 1;
                 else
                     return 0;
             }
@@ -331,7 +333,7 @@ namespace WLSDManagerLib.WLSDCard
 
                         // Item counts are the only consistency check; two lists of equal length
                         // but different contents pass.
-                        if (ListItem.Count != tmpList.Count)
+                        if (tmpList != null && ListItem.Count != tmpList.Count)
                         {
                             ListItem = new List<CapturedImageDetail>(tmpList);
                             LogWriter.Write(string.Format("取込リストに異常を検知した為、バックアップファイルからデータを取得しました（ファイル：{0}）。", path));
