@@ -853,6 +853,15 @@ namespace WLSDManagerLib.WLSDCard
                                             break;
                                         }
                                     }
+                                    else
+                                    {
+                                        this.ReceivingStat = EnumReceivingStat.StandbyNG;
+                                        if (this.OnCardReceiveAborted != null)
+                                        {
+                                            this.OnCardReceiveAborted(this, EnumReceiveAbortStat.CameraIdentityCantGet);
+                                        }
+                                        break;
+                                    }
                                 }
 
                                 this.ReceivingStat = EnumReceivingStat.ListGetting;
@@ -1691,14 +1700,15 @@ namespace WLSDManagerLib.WLSDCard
                     return 0;
                 }
 
-                // Each pass re-walks the folder tree from the root. Files is not cleared between
-                // passes, so entries from a partially failed walk stay in the list. The loop gives
+                // Each pass re-walks the folder tree from the root and starts from an empty Files
+                // list. The loop gives
                 // up once InquiryCount exceeds MaxRequestRetry, which allows MaxRequestRetry + 1
                 // attempts in all.
                 while(true)
                 {
                     try
                     {
+                        this.Files.Clear();
                         if(this.OnInquiryStart != null)
                         {
                             this.OnInquiryStart(this);
@@ -2160,6 +2170,7 @@ namespace WLSDManagerLib.WLSDCard
                                         }catch(Exception)
                                         {
                                             // スリープ状態から復帰時のここでの通信異常は、抑制する
+                                            this.TotalSize -= this.ReadSize;
                                         }
                                     }                                                                                               
                                 }
@@ -2346,7 +2357,10 @@ namespace WLSDManagerLib.WLSDCard
                 {
                     try
                     {
-                        img = new Bitmap(webStream);
+                        using (Bitmap src = new Bitmap(webStream))
+                        {
+                            img = new Bitmap(src);
+                        }
                         return img;
                     }
                     catch
