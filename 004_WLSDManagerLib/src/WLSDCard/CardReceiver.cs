@@ -1314,6 +1314,7 @@ namespace WLSDManagerLib.WLSDCard
                     {
                         if (this.OnInquiryStart != null) { this.OnInquiryStart.Invoke(this); }
                         path = this.CardSpec.WLSDMonitorSetting.MonitoringFolderPath;
+                        this.Files.Clear();
                         this._InquiryRecursive(path);
                         this._MarkDownloadTarget();
                         if (this.OnInquiryComplete != null) { this.OnInquiryComplete.Invoke(this); }
@@ -1697,6 +1698,7 @@ namespace WLSDManagerLib.WLSDCard
                                         }
                                         catch
                                         {
+                                            throw;
                                         }
                                     }
                                     saveStrm.Flush();
