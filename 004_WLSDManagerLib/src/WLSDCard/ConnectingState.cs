@@ -51,6 +51,11 @@ namespace WLSDManagerLib.WLSDCard
             // カードリストから該当カードを取得
             int listi = settings.CardList.FindIndex(c => c.MacAddress == macAddress);
 
+            if (listi < 0)
+            {
+                return;
+            }
+
             // 接続中属性を付ける
             settings.CardList[listi].IsConnecting = isConnecting;   
             settings.Save();
