@@ -125,8 +125,8 @@ namespace WLSDManagerLib.WLSDCard
         public static double FetchWarnMemoryShortageSpan()
         {
             WLSDCardSettings cardSettings;
-            cardSettings = Load();
-            // Throws NullReferenceException when Load returns null.
+            cardSettings = Load() ?? new WLSDCardSettings();
+            // Falls back to the default values when Load returns null.
             return cardSettings.WarnMemoryShortageSpan;
         }
         /// <summary>
