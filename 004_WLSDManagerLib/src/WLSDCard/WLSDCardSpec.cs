@@ -436,6 +436,25 @@ namespace WLSDManagerLib.WLSDCard
             clone.WLSDMonitorSetting.IsKeepSubFolderConstruction = this.WLSDMonitorSetting.IsKeepSubFolderConstruction;
             clone.WLSDMonitorSetting.IsOnlySpecifiedExtensions = this.WLSDMonitorSetting.IsOnlySpecifiedExtensions;
             clone.WLSDMonitorSetting.LogLevel = this.WLSDMonitorSetting.LogLevel;
+            clone.WLSDMonitorSetting.Equipment_Type = this.WLSDMonitorSetting.Equipment_Type;
+            clone.WLSDMonitorSetting.Equipment_WPS = this.WLSDMonitorSetting.Equipment_WPS;
+            clone.WLSDMonitorSetting.CardDescription = this.WLSDMonitorSetting.CardDescription;
+            clone.WLSDMonitorSetting.DNS_Enabled = this.WLSDMonitorSetting.DNS_Enabled;
+            clone.WLSDMonitorSetting.DepartmentCode = this.WLSDMonitorSetting.DepartmentCode;
+            clone.WLSDMonitorSetting.DepartmentDescription = this.WLSDMonitorSetting.DepartmentDescription;
+            clone.WLSDMonitorSetting.DepartmentFolder = this.WLSDMonitorSetting.DepartmentFolder;
+            clone.WLSDMonitorSetting.ActionMode = this.WLSDMonitorSetting.ActionMode;
+            clone.WLSDMonitorSetting.IsTransferToSureFile = this.WLSDMonitorSetting.IsTransferToSureFile;
+            clone.WLSDMonitorSetting.IsOnlySpecifiedFolder = this.WLSDMonitorSetting.IsOnlySpecifiedFolder;
+            clone.WLSDMonitorSetting.IsAutoName = this.WLSDMonitorSetting.IsAutoName;
+
+            XmlSerializer cardSerializer = new XmlSerializer(typeof(WLSDCardSetting));
+            using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
+            {
+                cardSerializer.Serialize(ms, this.WLSDCardSetting);
+                ms.Position = 0;
+                clone.WLSDCardSetting = (WLSDCardSetting)cardSerializer.Deserialize(ms);
+            }
 
             clone.WLSDMonitorSetting.IpAddress = new string[this.WLSDMonitorSetting.IpAddress.Length];
             for (int i = 0; i < clone.WLSDMonitorSetting.IpAddress.Length; i++)
