@@ -130,7 +130,7 @@ namespace WLSDManagerLib.WLSDCard
         {
             string result = string.Empty;
             // 未設定ではなければ
-            if (string.IsNullOrEmpty(values[0]) == false)
+            if (values != null && values.Length > 0 && string.IsNullOrEmpty(values[0]) == false)
             {
                 result = String.Join(".", values);
             }
