@@ -144,6 +144,7 @@ namespace WLSDWriter.Pages {
         /// </summary>
         public void Write() {
             // スレッドのインスタンスを生成
+            _IsSuccess = false;
             _Worker = new System.ComponentModel.BackgroundWorker();
             // Handlers are attached on every call to Write, so each call builds a new worker
             // rather than reusing one.
