@@ -201,8 +201,8 @@ namespace WLSDWriter.Pages {
             // 読み取り専用にしていると書き込めない
             if (File.Exists(writingFolder + "\\CONFIG")) {
                 var file = new System.IO.FileInfo(writingFolder + "\\CONFIG");
-                // A read-only CONFIG would make the overwrite fail, and that failure would be
-                // swallowed inside Save.
+                // A read-only CONFIG would make the overwrite fail, and Save would pass that
+                // failure on.
                 file.Attributes &= ~FileAttributes.ReadOnly;
             }
 

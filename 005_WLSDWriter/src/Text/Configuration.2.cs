@@ -36,8 +36,8 @@ namespace WLSDWriter.Text {
         /// <param name="path">ファイルのパス</param>
         /// <param name="lines">CONFIGの内容</param>
         private void _Write(string path, string[] lines, bool isHidden = false) {
-            // Any failure is swallowed, so Save never reports a file that was not written and the
-            // caller carries on as if it succeeded.
+            // Any failure is passed on to the caller, so Save stops at the first file that could
+            // not be written.
             try {
                 // 隠し属性が付いていると書き込めない
                 if (File.Exists(path)) {
@@ -68,7 +68,7 @@ namespace WLSDWriter.Text {
 
                     File.SetAttributes(path, attr | FileAttributes.Hidden);
                 }
-            } catch (Exception) { }
+            } catch (Exception) { throw; }
         }
 
         /// <summary>
