@@ -24,7 +24,7 @@ namespace WLSDWriter.Text {
 
         /// <summary>
         /// Overwrites path with one CRLF-terminated line per entry, in Shift-JIS. Any exception is
-        /// caught and dropped, so Save goes on with the next file and the caller is not told.
+        /// rethrown, so Save stops and the caller is told.
         /// </summary>
         private void _Write(string path, string[] lines,bool isHidden=false) {
             try {
@@ -46,6 +46,7 @@ namespace WLSDWriter.Text {
                     System.IO.File.SetAttributes(path, attr | System.IO.FileAttributes.Hidden);
                 }
             } catch (System.Exception) {
+                throw;
             }
         }
         # endregion
