@@ -127,6 +127,7 @@ namespace WLSDMonitor {
 					if (mutex != null) {
 						mutex.ReleaseMutex();
 						mutex.Close();
+						mutex = null;
 					}
 					Application.Current.Shutdown();
 					System.Windows.Forms.Application.Restart();
