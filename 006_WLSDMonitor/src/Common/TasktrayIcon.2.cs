@@ -205,12 +205,12 @@ namespace WLSDMonitor.Common {
 
 				// WLSDが異常終了していた時に残留してしまうのでReceiverプロセスを念のため閉じておく
 				foreach (System.Diagnostics.Process p in System.Diagnostics.Process.GetProcesses()) {
-					if (p.ProcessName.Equals("WLSDReceiver")) p.Kill();
+					try { if (p.ProcessName.Equals("WLSDReceiver")) p.Kill(); } catch { }
 				}
 
 				// Disposing the NotifyIcon removes it from the tray so no stale icon remains after
 				// shutdown.
-				_NotifyIcon.Icon.Dispose();
+				if (_NotifyIcon.Icon != null) _NotifyIcon.Icon.Dispose();
                 _NotifyIcon.Dispose();
                 System.Windows.Application.Current.Shutdown();
 
