@@ -189,6 +189,8 @@ namespace WLSDMonitor.Common
                 // decimal separator under ja-JP or en-US.
                 nowVer = double.Parse((CurrentAssembly.Major).ToString() + "." +
                         (CurrentAssembly.Minor).ToString(), CultureInfo.InvariantCulture);
+                Version nowVersion = new Version((CurrentAssembly.Major).ToString() + "." +
+                        (CurrentAssembly.Minor).ToString());
 
                 //  バージョンメタファイルの、内容を行単位で分離し、情報の種類(バージョン メジャー情報や リリース日付等)を取得し、
                 // 種類に併せて、格納する
@@ -203,7 +205,7 @@ namespace WLSDMonitor.Common
                         // バージョンの数値・・・Major,Minorの順に文字列を連結
                          tgtVer = double.Parse(tmpLines[0].Trim() + "." + tmpLines[1].Trim(), CultureInfo.InvariantCulture);
                         // 現在のアセンブリと比較し、新しい・・・即ち現在の数値よりファイルの方が上ならば
-                        if (tgtVer > nowVer)
+                        if (new Version(tmpLines[0].Trim() + "." + tmpLines[1].Trim()) > nowVersion)
                             retList.Add(new VersionInfo(
                                 tmpLines[0].Trim(),
                                 tmpLines[1].Trim(),
