@@ -131,12 +131,11 @@ namespace WLSDMonitor.Common
                 }
 
                 string[] element = null;
-                double currentReceiverVerDouble = 0;
+                Version currentReceiverVer = null;
                 List<VersionInfo> newList = new List<VersionInfo>();
-                // Minor and Build are joined with no separator, so 3.1 build 2 gives the string
-                // "3.12", which parses as 3.12. Invariant parsing keeps the dot meaning the same
-                // under any culture.
-                currentReceiverVerDouble = double.Parse(CurrentAssembly.Major.ToString() + "." + CurrentAssembly.Minor.ToString() + CurrentAssembly.Build.ToString(), CultureInfo.InvariantCulture);
+                // Major, minor and build are compared as separate numbers, so 3.1 build 2 is
+                // lower than 3.2 build 0.
+                currentReceiverVer = new Version(CurrentAssembly.Major.ToString() + "." + CurrentAssembly.Minor.ToString() + "." + CurrentAssembly.Build.ToString());
 
                 foreach (string s in lineSplit)
                 {
@@ -151,7 +150,7 @@ namespace WLSDMonitor.Common
                     // The line's value is built the same way and must be strictly greater, so an
                     // equal version is not listed. A non-numeric field throws and fails the whole
                     // check, even when other lines are valid.
-                    if (double.Parse(element[0].Trim() + "." + element[1].Trim() + element[2].Trim(), CultureInfo.InvariantCulture) > currentReceiverVerDouble)
+                    if (new Version(element[0].Trim() + "." + element[1].Trim() + "." + element[2].Trim()) > currentReceiverVer)
                     {
                         newList.Add(new VersionInfo(element[0].Trim(), element[1].Trim(), element[2].Trim(),
                                                     element[3].Trim(), element[4].Trim(), element[5].Trim()));
