@@ -684,7 +684,8 @@ namespace WLSDMonitor.Forms.View.AddCardWizard
             }
 
             // 先頭の"000"を削除
-            MacAddress = MacAddress.TrimStart('0');
+            while (MacAddress.Length > 12 && MacAddress[0] == '0')
+                MacAddress = MacAddress.Substring(1);
 
             if (MacAddress.Length != 12)
             {
