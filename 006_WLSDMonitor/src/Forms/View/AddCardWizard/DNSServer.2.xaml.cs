@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Text.RegularExpressions;
+using System.Globalization;
 
 namespace WLSDMonitor.Forms.View.AddCardWizard
 {
@@ -259,9 +260,9 @@ namespace WLSDMonitor.Forms.View.AddCardWizard
             if (val.Length > 0)
                 vl = val;
             int num;
-            // int.TryParse also accepts a leading sign or surrounding whitespace. Such characters
-            // are already blocked by the input filter and MaxLength 3.
-            if (int.TryParse(vl, out num))
+            // Only plain digits are accepted, with no sign or whitespace, and the value must fit
+            // in one address part (0 to 255).
+            if (int.TryParse(vl, NumberStyles.None, CultureInfo.InvariantCulture, out num) && num <= 255)
                 return true;
             else
                 return false;
