@@ -315,7 +315,7 @@ namespace WLSDMonitor.Forms.View.AddCardWizard
 
             // Parsing into int also refuses numbers beyond int range, but those are already too
             // long for max 3.
-            if (int.TryParse(val2, out parsedValue))
+            if (int.TryParse(val2, out parsedValue) && parsedValue <= 255)
             {
                 //変換できたらOK
                 return true;
