@@ -71,8 +71,8 @@ namespace WLSDMonitor.Forms.View.AddCardWizard
             this.ErrFlgIPAddress3.Visibility = Visibility.Hidden;
             this.ErrFlgIPAddress4.Visibility = Visibility.Hidden;
 
-            // Each octet must be 1 to 3 characters long and parse as an integer. The numeric range
-            // of the value is not checked here.
+            // Each octet must be 1 to 3 characters long and parse as an integer. The value must
+            // be in the range 0 to 255.
             CheckResult checkResult = _CheckBoxes(this.IPAddress1TextBox.Text, this.IPAddress2TextBox.Text, this.IPAddress3TextBox.Text, this.IPAddress4TextBox.Text, 1, 3);
 
             // CONFIG is written only when all four fields pass. On failure the values stored
@@ -353,7 +353,7 @@ namespace WLSDMonitor.Forms.View.AddCardWizard
 
             // This uses int.TryParse with default styles, which allows a leading sign and
             // surrounding whitespace. For example, " 12" is accepted as numeric.
-            if (int.TryParse(cval, out _))
+            if (int.TryParse(cval, out int num) && num >= 0 && num <= 255)
                 return true;
 
             return false;
