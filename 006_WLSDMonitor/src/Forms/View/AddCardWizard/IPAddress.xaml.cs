@@ -248,7 +248,7 @@ namespace WLSDMonitor.Forms.View.AddCardWizard
             var _val = @"0";
             if (val.Length > 0) { _val = val; }
             int num;
-            if (int.TryParse(_val, out num)) { return true; }
+            if (int.TryParse(_val, out num) && num >= 0 && num <= 255) { return true; }
             return false;
         }
 
