@@ -124,7 +124,7 @@ namespace WLSDMonitor.Forms.View.AddCardWizard
                         if (textchange.RemovedLength >= networkKey.Length)
                             networkKey = String.Empty;
                         else
-                            networkKey = networkKey.Remove(networkKeyTextBox.CaretIndex, textchange.RemovedLength);
+                            networkKey = networkKey.Remove(textchange.Offset, textchange.RemovedLength);
 
                     }
 
@@ -283,10 +283,18 @@ namespace WLSDMonitor.Forms.View.AddCardWizard
                         wlanIface.Scan();
 
                         //現在の接続状態を取得
-                        Wlan.Dot11Ssid ssid2 = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
                         // The connected SSID is cut to SSIDLength, while scanned entries below are
                         // trimmed of trailing NULs, so both compare in the same form.
-                        string networkSsid = new string(System.Text.Encoding.ASCII.GetChars(ssid2.SSID, 0, (int)ssid2.SSIDLength));
+                        // When the interface is not connected, it stays empty and nothing is preselected.
+                        string networkSsid = String.Empty;
+                        try
+                        {
+                            Wlan.Dot11Ssid ssid2 = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
+                            networkSsid = new string(System.Text.Encoding.ASCII.GetChars(ssid2.SSID, 0, (int)ssid2.SSIDLength));
+                        }
+                        catch
+                        {
+                        }
                         int intChannel = 0;
                         Wlan.WlanBssEntry[] networks = wlanIface.GetNetworkBssList();
                         foreach (Wlan.WlanBssEntry network in networks)
@@ -462,8 +470,15 @@ namespace WLSDMonitor.Forms.View.AddCardWizard
                         wlanIface.Scan();
 
                         //現在の接続状態を取得
-                        Wlan.Dot11Ssid ssid2 = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
-                        string networkSsid = new string(System.Text.Encoding.ASCII.GetChars(ssid2.SSID, 0, (int)ssid2.SSIDLength));
+                        string networkSsid = String.Empty;
+                        try
+                        {
+                            Wlan.Dot11Ssid ssid2 = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
+                            networkSsid = new string(System.Text.Encoding.ASCII.GetChars(ssid2.SSID, 0, (int)ssid2.SSIDLength));
+                        }
+                        catch
+                        {
+                        }
                         int intChannel = 0;
                         Wlan.WlanBssEntry[] networks = wlanIface.GetNetworkBssList();
                         foreach (Wlan.WlanBssEntry network in networks)
