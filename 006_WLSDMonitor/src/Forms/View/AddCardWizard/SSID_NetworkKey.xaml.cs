@@ -155,9 +155,8 @@ namespace WLSDMonitor.Forms.View.AddCardWizard
                     }
                     else
                     {
-                        // Expects the caret to sit at the start of the removed range, as it does
-                        // after Backspace or Delete.
-                        networkKey = networkKey.Remove(networkKeyTextBox.CaretIndex, x.RemovedLength);
+                        // The removed range starts at the offset of the change.
+                        networkKey = networkKey.Remove(x.Offset, x.RemovedLength);
                     }
                 }
 
@@ -323,11 +322,19 @@ namespace WLSDMonitor.Forms.View.AddCardWizard
                         // SSID„ÉÅ„Çß„ÉÉ„ÇØ
                         wlanIface.Scan();
                         // connecting
-                        Wlan.Dot11Ssid dot11Ssid = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
-                        // Only SSIDLength bytes are decoded, because the SSID buffer is longer
-                        // than the name. The BSS names below are trimmed of trailing NULs, so both
-                        // forms compare equal.
-                        string ssidName = new string(Encoding.ASCII.GetChars(dot11Ssid.SSID, 0, (int)dot11Ssid.SSIDLength));
+                        string ssidName = string.Empty;
+                        try
+                        {
+                            Wlan.Dot11Ssid dot11Ssid = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
+                            // Only SSIDLength bytes are decoded, because the SSID buffer is longer
+                            // than the name. The BSS names below are trimmed of trailing NULs, so both
+                            // forms compare equal.
+                            ssidName = new string(Encoding.ASCII.GetChars(dot11Ssid.SSID, 0, (int)dot11Ssid.SSIDLength));
+                        }
+                        catch
+                        {
+                            // An interface that is not connected has no current connection.
+                        }
                         int ch = 0;
                         foreach (var ssid in wlanIface.GetNetworkBssList())
                         {
@@ -520,8 +527,16 @@ namespace WLSDMonitor.Forms.View.AddCardWizard
                         // SSID„ÉÅ„Çß„ÉÉ„ÇØ
                         wlanIface.Scan();
                         // connecting
-                        Wlan.Dot11Ssid dot11Ssid = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
-                        string ssidName = new string(Encoding.ASCII.GetChars(dot11Ssid.SSID, 0, (int)dot11Ssid.SSIDLength));
+                        string ssidName = string.Empty;
+                        try
+                        {
+                            Wlan.Dot11Ssid dot11Ssid = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
+                            ssidName = new string(Encoding.ASCII.GetChars(dot11Ssid.SSID, 0, (int)dot11Ssid.SSIDLength));
+                        }
+                        catch
+                        {
+                            // An interface that is not connected has no current connection.
+                        }
                         int ch = 0;
                         foreach (var ssid in wlanIface.GetNetworkBssList())
                         {
