@@ -48,8 +48,8 @@ namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
             ErrFlgIPAddress4.Visibility = System.Windows.Visibility.Hidden;
 
 
-            // Minimum length 1 makes an empty octet an error here; only digit count and
-            // parseability are checked, so a value such as 999 passes.
+            // Minimum length 1 makes an empty octet an error here; digit count, parseability and
+            // the octet upper limit of 255 are checked.
             CheckResult cr = _CheckBoxes(IPAddress1TextBox.Text
                 , IPAddress2TextBox.Text
                 , IPAddress3TextBox.Text
@@ -397,7 +397,7 @@ namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
 
             // int.TryParse accepts a leading sign or surrounding spaces, so this is a parse check
             // and not a digits-only check.
-            if (int.TryParse(sChkTarget, out result))
+            if (int.TryParse(sChkTarget, out result) && result <= 255)
                 return true;
             else
                 return false;
