@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Diagnostics.Tracing;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -312,9 +313,9 @@ namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
             }
 
             int ret;
-            // Only parseability is tested, not the value; int.TryParse with its default style also
-            // accepts a sign or surrounding white space, e.g. "-1".
-            if (int.TryParse(checkStr, out ret))
+            // Only plain digits are accepted, with no sign or white space, and the value must fit
+            // in one octet (0 to 255).
+            if (int.TryParse(checkStr, NumberStyles.None, CultureInfo.InvariantCulture, out ret) && ret <= 255)
             {
                 return true;
             }
