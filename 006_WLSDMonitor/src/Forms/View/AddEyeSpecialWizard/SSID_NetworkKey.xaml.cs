@@ -131,8 +131,8 @@ namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
                     }
                     else
                     {
-                        // After a plain deletion the caret sits where the removed run began.
-                        networkKey = networkKey.Remove(networkKeyTextBox.CaretIndex, d.RemovedLength);
+                        // The removed run begins at the change offset.
+                        networkKey = networkKey.Remove(d.Offset, d.RemovedLength);
                     }
                 }
                 // Example: key "abc" and box "***"; typing "d" at the end gives box "***d", caret
@@ -284,8 +284,16 @@ namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
                         // hold earlier results.
                         wlanIface.Scan();
 
-                        Wlan.Dot11Ssid ssid = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
-                        string ssidName = new string(Encoding.ASCII.GetChars(ssid.SSID, 0, (int)ssid.SSIDLength));
+                        string ssidName = string.Empty;
+                        try
+                        {
+                            Wlan.Dot11Ssid ssid = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
+                            ssidName = new string(Encoding.ASCII.GetChars(ssid.SSID, 0, (int)ssid.SSIDLength));
+                        }
+                        catch
+                        {
+                            ssidName = string.Empty;
+                        }
 
                         int currentChannel = 0;
                         uint centFreq = 0;
@@ -570,8 +578,16 @@ namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
                     {
                         wlanIface.Scan();
 
-                        Wlan.Dot11Ssid ssid = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
-                        string ssidName = new string(Encoding.ASCII.GetChars(ssid.SSID, 0, (int)ssid.SSIDLength));
+                        string ssidName = string.Empty;
+                        try
+                        {
+                            Wlan.Dot11Ssid ssid = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
+                            ssidName = new string(Encoding.ASCII.GetChars(ssid.SSID, 0, (int)ssid.SSIDLength));
+                        }
+                        catch
+                        {
+                            ssidName = string.Empty;
+                        }
 
                         int currentChannel = 0;
                         uint centFreq = 0;
