@@ -286,6 +286,17 @@ namespace WLSDMonitor.Forms.View
             }
             catch
             {
+                this._CardSettings.DeleteCard(this._CardSpec.WLSDMonitorSetting.MacAddress);
+                this._CardSpec.Delete();
+                this._CardSettings.Delete();
+
+                bkCardSpec.Restore();
+                bkCardSettings.Restore();
+                bkCardSettings.changePropertyWrite(bkCardSpec.WLSDMonitorSetting.MacAddress, false);
+
+                bkCardSpec.DeleteBuckUp();
+                bkCardSettings.DeleteBuckUp();
+
                 MessageBox mes1 = new MessageBox(string.Format(Properties.Resources.ErrMsgTitleContent, global::WLSDMonitor.Common.CurrentAssembly.Title), Properties.Resources.WLSDWriterExeErrContent, false, 2);
                 mes1.Owner = Window.GetWindow(this);
                 mes1.ShowDialog();
@@ -325,11 +336,11 @@ namespace WLSDMonitor.Forms.View
                 // 1文字消したとき
                 if (text.RemovedLength > 0)
                 {
-                    // Removal is applied at the caret position, which matches a Backspace or
-                    // Delete of the removed range; removing the whole length or more clears the
+                    // Removal is applied at the offset of the change, which matches the removed
+                    // range; removing the whole length or more clears the
                     // key.
                     networkKey = (text.RemovedLength < networkKey.Length) ?
-                                     this.networkKey.Remove(this.APPNETWORKKEYTextBox.CaretIndex, text.RemovedLength) : String.Empty;
+                                     this.networkKey.Remove(text.Offset, text.RemovedLength) : String.Empty;
                 }
 
                 // 1文字入力したとき
