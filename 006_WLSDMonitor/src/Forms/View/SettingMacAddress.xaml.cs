@@ -310,8 +310,8 @@ namespace WLSDMonitor.Forms.View
                     // External引数（プロパティ）へのRemove。
                     else
                     {
-                        // Uses the caret as the start of the removed range.
-                        networkKey = networkKey.Remove(APPNETWORKKEYTextBox.CaretIndex, chng.RemovedLength);
+                        // Uses the change offset as the start of the removed range.
+                        networkKey = networkKey.Remove(chng.Offset, chng.RemovedLength);
                     }
                 }
                 if (chng.AddedLength > 0)
