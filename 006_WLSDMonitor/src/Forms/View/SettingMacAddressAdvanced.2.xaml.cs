@@ -412,7 +412,7 @@ namespace WLSDMonitor.Forms.View
                     if (change.RemovedLength >= networkKey.Length)
                         networkKey = string.Empty;
                     else
-                        networkKey = networkKey.Remove(APPNETWORKKEYTextBox.CaretIndex, change.RemovedLength);
+                        networkKey = networkKey.Remove(change.Offset, change.RemovedLength);
                 }
 
                 //追加分を特定して追加
