@@ -368,6 +368,17 @@ namespace WLSDMonitor.Forms.View
             }
             catch
             {
+                _CardSettings.DeleteCard(_CardSpec.WLSDMonitorSetting.MacAddress);
+                _CardSpec.Delete();
+                _CardSettings.Delete();
+
+                bkCardSpec.Restore();
+                bkCardSettings.Restore();
+                bkCardSettings.changePropertyWrite(bkCardSpec.WLSDMonitorSetting.MacAddress, false);
+
+                bkCardSpec.DeleteBuckUp();
+                bkCardSettings.DeleteBuckUp();
+
                 MessageBox errorMessageBox = new MessageBox(string.Format(Properties.Resources.ErrMsgTitleContent, Common.CurrentAssembly.Title), Properties.Resources.WLSDWriterExeErrContent, false, 2) { Owner = Windows.Window.GetWindow(this) };
                 errorMessageBox.ShowDialog();
                 return false;
@@ -413,8 +424,8 @@ namespace WLSDMonitor.Forms.View
                     }
                     else
                     {
-                        // The removed range is taken to start at the current caret position.
-                        networkKey = networkKey.Remove(this.APPNETWORKKEYTextBox.CaretIndex, change.RemovedLength);
+                        // The removed range starts at the offset reported by the change.
+                        networkKey = networkKey.Remove(change.Offset, change.RemovedLength);
                     }
                 }
 
