@@ -44,6 +44,11 @@ namespace WLSDMonitor.Forms.View
         /// </summary>
         private string _WritingMacAddress = string.Empty;
 
+        /// <summary>
+        /// The writer process most recently started from this view.
+        /// </summary>
+        private static Process _WriterProcess = null;
+
         public Settings()
         {
             InitializeComponent();
@@ -128,9 +133,6 @@ namespace WLSDMonitor.Forms.View
         private void Create_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             Process currentProcess = new Process();
-            // Only one WLSDWriter may run, so any running instance is killed before another is
-            // started. WLSDEyeSpecialWriter is not matched by this name.
-            _KillWriter();
 
             // MacAddressを取得 Tagに設定しているので
             string macaddress = ((Image)sender).Tag.ToString();
@@ -139,6 +141,10 @@ namespace WLSDMonitor.Forms.View
             {
                 return;
             }
+
+            // Only one WLSDWriter may run, so any running instance is killed before another is
+            // started. WLSDEyeSpecialWriter is not matched by this name.
+            _KillWriter();
 
             // パラメータライタ作成ウインドウ dllがある場所と同じ場所にある
             string executePath = System.Reflection.Assembly.GetEntryAssembly().Location;
@@ -191,7 +197,8 @@ namespace WLSDMonitor.Forms.View
                     bkCardSettings.DeleteBuckUp();
                 }
 
-                WLSDDefine.DeletePauseFile(pauseFilePath);
+                if (ReferenceEquals(_WriterProcess, currentProcess))
+                    WLSDDefine.DeletePauseFile(pauseFilePath);
 
             });
 
@@ -200,6 +207,7 @@ namespace WLSDMonitor.Forms.View
             try
             {
                 _WritingMacAddress = macaddress;
+                _WriterProcess = currentProcess;
 
                 WLSDDefine.CreatePauseFile(pauseFilePath);
 
@@ -282,11 +290,11 @@ namespace WLSDMonitor.Forms.View
                 con = WLSDDefine.CurrentDocFolder + @"\CardSpecFolder\" + macAddress + ".xml";
                 deleteCard = WLSDCardSpec.Load(con);
 
-                // A missing spec file ends the whole load early, so later cards are not listed and
-                // the grid is not rebound.
+                // A card whose spec file is missing is skipped, so the remaining cards are still
+                // listed.
                 if (deleteCard == null)
                 {
-                    return;
+                    continue;
                 }
 
                 cardDescription = deleteCard.WLSDMonitorSetting.CardDescription;
