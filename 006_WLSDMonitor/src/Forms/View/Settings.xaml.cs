@@ -343,7 +343,7 @@ namespace WLSDMonitor.Forms.View
                 cardSpec = WLSDCardSpec.Load(WLSDDefine.CurrentDocFolder + "\\" + "CardSpecFolder" + @"\" + macAddress + ".xml");
                 if (cardSpec == null)
                 {
-                    return;
+                    continue;
                 }
 
                 cardDescription = cardSpec.WLSDMonitorSetting.CardDescription;
