@@ -569,6 +569,15 @@ namespace WLSDManagerLib.WLSDCard
                                             break;
                                         }
                                     }
+                                    else
+                                    {
+                                        this.ReceivingStat = EnumReceivingStat.StandbyNG;
+                                        if (this.OnCardReceiveAborted != null)
+                                        {
+                                            this.OnCardReceiveAborted.Invoke(this, EnumReceiveAbortStat.CameraIdentityCantGet);
+                                        }
+                                        break;
+                                    }
                                 }
                                 //CR登録対象外対応 - E
                                 this.ReceivingStat = EnumReceivingStat.ListGetting;
@@ -1822,7 +1831,10 @@ namespace WLSDManagerLib.WLSDCard
                 {
                     try
                     {
-                        return new Bitmap(readStrm);
+                        using (Bitmap src = new Bitmap(readStrm))
+                        {
+                            return new Bitmap(src);
+                        }
                     }
                     catch
                     {
