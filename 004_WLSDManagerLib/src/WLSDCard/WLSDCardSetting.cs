@@ -493,6 +493,10 @@ namespace WLSDManagerLib.WLSDCard
             // saved later writes back its own IsConnecting values.
             WLSDCardSettings cardSettings = WLSDCardSettings.Load();
             int index = cardSettings.CardList.FindIndex(c => c.MacAddress == macAddress);
+            if (index < 0)
+            {
+                return;
+            }
             cardSettings.CardList[index].IsConnecting = isConnecting;
             cardSettings.Save();
         }
