@@ -202,13 +202,20 @@ namespace WLSDMonitor.Common
                 {
                     // Any receiver process still running is killed before exit, the same as at
                     // startup.
-                    if (ce.ProcessName.Equals("WLSDReceiver"))
+                    try
                     {
-                        ce.Kill();
+                        if (ce.ProcessName.Equals("WLSDReceiver"))
+                        {
+                            ce.Kill();
+                        }
                     }
+                    catch { }
                 }
 
-                _NotifyIcon.Icon.Dispose();
+                if (_NotifyIcon.Icon != null)
+                {
+                    _NotifyIcon.Icon.Dispose();
+                }
                 // Disposing removes the icon from the tray at once instead of leaving it until the
                 // mouse passes over it.
                 _NotifyIcon.Dispose();
