@@ -255,7 +255,7 @@ namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
             {
                 numVal = val;
             }
-            if (int.TryParse(numVal, out int res))
+            if (int.TryParse(numVal, out int res) && res <= 255)
             {
                 return true;
             }
