@@ -258,6 +258,16 @@ namespace WLSDMonitor.Forms.View
             }
             catch
             {
+                //設定ファイル、仕様ファイルの削除とバックアップの復元
+                _CardSettings.DeleteCard(_CardSpec.WLSDMonitorSetting.MacAddress);
+                _CardSpec.Delete();
+                _CardSettings.Delete();
+                bkCardSpec.Restore();
+                bkCardSettings.Restore();
+                bkCardSettings.changePropertyWrite(bkCardSpec.WLSDMonitorSetting.MacAddress, false);
+                // バックアップ削除
+                bkCardSpec.DeleteBuckUp();
+                bkCardSettings.DeleteBuckUp();
                 MessageBox messageBoxDialog = new MessageBox(string.Format(global::WLSDMonitor.Properties.Resources.ErrMsgTitleContent, Common.CurrentAssembly.Title), global::WLSDMonitor.Properties.Resources.WLSDWriterExeErrContent, false, 2);
                 messageBoxDialog.Owner = Window.GetWindow(this);
                 messageBoxDialog.ShowDialog();
