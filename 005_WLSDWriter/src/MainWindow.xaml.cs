@@ -236,15 +236,15 @@ namespace WLSDWriter
 		private bool _CheckWritable(string path)
 		{
 			var ret = false;
-			// The probe file is named ".dat" at the drive root. The finally block deletes it, so a
-			// successful check leaves nothing on the card.
-			var filePath = path + @"\" + ".dat";
+			// The probe file gets a unique ".dat" name at the drive root. The finally block deletes
+			// it, so a successful check leaves nothing on the card.
+			var filePath = path + @"\" + Guid.NewGuid().ToString("N") + ".dat";
 
 			try
 			{
 				try
 				{
-					File.Create(filePath).Close();
+					new FileStream(filePath, FileMode.CreateNew).Close();
 					ret = true;
 				}
 				catch (System.IO.IOException)
@@ -253,7 +253,7 @@ namespace WLSDWriter
 				}
 				finally
 				{
-					if (File.Exists(filePath))
+					if (ret && File.Exists(filePath))
 					{
 						File.Delete(filePath);
 					}
