@@ -36,6 +36,10 @@ namespace WLSDMonitor.Forms.View
         #endregion
 
         private String _WritingMacAddress = String.Empty;
+        /// <summary>
+        /// The writer process most recently started from this view.
+        /// </summary>
+        private static Process _WriterProcess = null;
         private WLSDCardSettings _CardSettings = null;
         private Boolean _DevideByDepartment = false;
 
@@ -173,16 +177,16 @@ namespace WLSDMonitor.Forms.View
         /// <param name="e"></param>
         private void Create_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            // Any running WLSDWriter process, matched only by process name, is ended before a new
-            // send is prepared.
-            this._KillWriter();
-
             String macAddress = (sender as Image).Tag.ToString();
 
             if (this._CheckConnect(macAddress))
             {
                 return;
             }
+
+            // Any running WLSDWriter process, matched only by process name, is ended before a new
+            // send is prepared.
+            this._KillWriter();
 
             // WLSDWriter.exe(デフォ)
             String assembly = Assembly.GetEntryAssembly().Location;
@@ -239,13 +243,18 @@ namespace WLSDMonitor.Forms.View
                     bkCardSettings.DeleteBuckUp();
                 }
 
-                // The pause file is removed whatever the exit code.
-                WLSDDefine.DeletePauseFile(pauseFilePath);  // WLSD停止状態解除
+                // The pause file is removed whatever the exit code, unless a newer writer has been
+                // started since.
+                if (ReferenceEquals(_WriterProcess, process))
+                {
+                    WLSDDefine.DeletePauseFile(pauseFilePath);  // WLSD停止状態解除
+                }
             };
 
             try
             {
                 this._WritingMacAddress = macAddress;
+                _WriterProcess = process;
 
                 // The pause file is created before Start. Every failure path below removes it
                 // again.
