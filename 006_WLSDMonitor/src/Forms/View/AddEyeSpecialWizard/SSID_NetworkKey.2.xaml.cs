@@ -299,7 +299,7 @@ namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
                 //無線LANのスキャン結果を取得
                 WlanClient client = new WlanClient();
                 
-                // An interface with no current connection or a failed scan ends here. The list is
+                // A failed scan ends here. The list is
                 // then cleared, so only the rescan entry is left.
                 try
                 {
@@ -307,9 +307,17 @@ namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
                     {
                         wlanIface.Scan();
 
-                        // The SSID buffer is fixed size, so only SSIDLength bytes are decoded.
-                        Wlan.Dot11Ssid dot11Ssid = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
-                        string ssid = new string(Encoding.ASCII.GetChars(dot11Ssid.SSID, 0, (int)dot11Ssid.SSIDLength));
+                        string ssid = string.Empty;
+                        try
+                        {
+                            // The SSID buffer is fixed size, so only SSIDLength bytes are decoded.
+                            Wlan.Dot11Ssid dot11Ssid = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
+                            ssid = new string(Encoding.ASCII.GetChars(dot11Ssid.SSID, 0, (int)dot11Ssid.SSIDLength));
+                        }
+                        catch
+                        {
+                            // An interface that is not connected has no current connection.
+                        }
                         int now_ch = 0;
                         uint now_freq = 0;
 
@@ -494,7 +502,7 @@ namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
                 //無線LANのスキャン結果を取得
                 WlanClient client = new WlanClient();
                 
-                // An interface with no current connection or a failed scan ends here. The list is
+                // A failed scan ends here. The list is
                 // cleared, so only the rescan entry is left.
                 try
                 {
@@ -502,8 +510,16 @@ namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
                     {
                         wlanIface.Scan();
 
-                        Wlan.Dot11Ssid dot11Ssid = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
-                        string ssid = new string(Encoding.ASCII.GetChars(dot11Ssid.SSID, 0, (int)dot11Ssid.SSIDLength));
+                        string ssid = string.Empty;
+                        try
+                        {
+                            Wlan.Dot11Ssid dot11Ssid = wlanIface.CurrentConnection.wlanAssociationAttributes.dot11Ssid;
+                            ssid = new string(Encoding.ASCII.GetChars(dot11Ssid.SSID, 0, (int)dot11Ssid.SSIDLength));
+                        }
+                        catch
+                        {
+                            // An interface that is not connected has no current connection.
+                        }
                         int now_ch = 0;
                         uint now_freq = 0;
 
