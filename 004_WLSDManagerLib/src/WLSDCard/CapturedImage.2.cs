@@ -378,7 +378,7 @@ namespace WLSDManagerLib.WLSDCard
 
                         // Any count mismatch trusts the backup, even when the backup has fewer
                         // entries than the main file.
-                        if (ListItem.Count != checkList.Count)
+                        if (checkList != null && ListItem.Count != checkList.Count)
                         {
                             ListItem = new List<CapturedImageDetail>(checkList);
                             LogWriter.Write(string.Format("取込リストに異常を検知した為、バックアップファイルからデータを取得しました（ファイル：{0}）。", path));

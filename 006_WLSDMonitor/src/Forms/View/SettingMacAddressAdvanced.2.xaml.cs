@@ -364,6 +364,16 @@ namespace WLSDMonitor.Forms.View
             }
             catch
             {
+                //ロールバック処理
+                _CardSettings.DeleteCard(_CardSpec.WLSDMonitorSetting.MacAddress);
+                _CardSpec.Delete();
+                _CardSettings.Delete();
+                bkCardSpec.Restore();
+                bkCardSettings.Restore();
+                bkCardSettings.changePropertyWrite(bkCardSpec.WLSDMonitorSetting.MacAddress, false);
+                bkCardSpec.DeleteBuckUp();
+                bkCardSettings.DeleteBuckUp();
+
                 // メッセージ内容：書き込み処理の実行に失敗しました。
                 MessageBox messageBoxCtrl = new MessageBox(string.Format(global::WLSDMonitor.Properties.Resources.ErrMsgTitleContent, WLSDMonitor.Common.CurrentAssembly.Title),
                                                            global::WLSDMonitor.Properties.Resources.WLSDWriterExeErrContent,

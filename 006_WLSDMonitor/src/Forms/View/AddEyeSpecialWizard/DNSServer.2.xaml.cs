@@ -205,7 +205,7 @@ namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
             int num;
             // The caller has already limited the length to 3, so any digit string fits in an int.
             // For example, "255" parses.
-            if (int.TryParse(str, out num))
+            if (int.TryParse(str, out num) && num <= 255)
                 return true;
             else
                 return false;
