@@ -58,6 +58,9 @@ namespace WLSD.Tests
                 Assert.Equal(new[] { "IMG0001.JPG", "IMG0002.JPG" },
                              Directory.GetFiles(day).Select(Path.GetFileName).OrderBy(n => n).ToArray());
                 Assert.Equal(File.ReadAllBytes(Path.Combine(card, "DCIM", "IMG0001.JPG")), File.ReadAllBytes(Path.Combine(day, "IMG0001.JPG")));
+                // The card's status replies begin with the operation number.
+                Assert.Equal("0", receiver.CameraStatus.ActionFlg);
+                Assert.Equal("ward-ap", receiver.APConnectionStatus.SSID);
             }
         }
 

@@ -21,6 +21,8 @@ namespace WLSD.Tests
             var loaded = WLSDCardSettings.Load();
             Assert.Contains(loaded.CardList, c => c.MacAddress == "A0B1C2D3E4F5" && !c.IsWritten);
             Assert.Equal("Ward 7", loaded.ExistDepartment(7));
+            // A receiver that ends after its card was removed switches a card that is no longer listed.
+            ConnectingState.ConnectingStateOff("FFEEDDCCBBAA");
         }
 
         [Fact]

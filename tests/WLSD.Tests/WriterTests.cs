@@ -44,6 +44,8 @@ namespace WLSD.Tests
                 File.ReadAllLines(Path.Combine(dir, "USCONFIG.TXT"), sjis));
             Assert.Equal(new[] { "\"12\",\"外来\",\"gairai\",\"AABBCCDDEEFF\",\"wlaabbccddeeff\"" },
                 File.ReadAllLines(Path.Combine(root, "ESP_SD"), sjis));
+            // A card folder that can't be written is reported, not taken as written.
+            Assert.ThrowsAny<IOException>(() => new WLSDWriter.Text.Configuration(spec).Save(Path.Combine(root, "missing")));
         }
     }
 }
