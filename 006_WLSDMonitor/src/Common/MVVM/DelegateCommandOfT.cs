@@ -4,11 +4,12 @@ using System.Windows.Input;
 namespace WLSDMonitor.Common.MVVM
 {
     /// <summary>
-    /// パラメーターのないのDelegateCommand
+    /// 汎用的なICommand
     /// </summary>
-    public class DelegateCommand : ICommand
+    /// <typeparam name="T">引き渡す任意の型を指定する</typeparam>
+    public class DelegateCommand<T> : ICommand
     {
-        private readonly Action _Execute;
+        private readonly Action<T> _Execute;
         private readonly Func<bool> _CanExecute;
 
         /// <summary>
@@ -17,12 +18,13 @@ namespace WLSDMonitor.Common.MVVM
         /// </summary>
         public event EventHandler CanExecuteChanged;
 
+
         /// <summary>
         /// ターゲットメソッド
         /// </summary>
         /// <param name="execute">実行するメソッド</param>
         /// <param name="canExecute">実行していい条件</param>
-        public DelegateCommand(Action execute, Func<bool> canExecute)
+        public DelegateCommand(Action<T> execute, Func<bool> canExecute)
         {
             // Both delegates are required, so a null fails at construction rather than at first
             // use.
@@ -45,26 +47,21 @@ namespace WLSDMonitor.Common.MVVM
         /// 実行メソッド
         /// </summary>
         /// <returns>実行が可能ならばtrue</returns>
+        public bool CanExecute()
+        {
+            // This overload is for callers that have no parameter to pass.
+            return this._CanExecute();
+        }
         public bool CanExecute(object parameter)
         {
             // The parameter is ignored, because the condition takes no argument.
             return this._CanExecute();
         }
-
-
-        /// <summary>
-        /// ターゲットメソッドを実行
-        /// </summary>
-        public void Execute()
-        {
-            // This runs the action directly, without checking CanExecute first.
-            _Execute();
-        }
-
         public void Execute(object parameter)
         {
-            // The command parameter is ignored, and the action runs the same as through Execute().
-            _Execute();
+            // A null parameter with a value-type T throws on unboxing, and a parameter of the
+            // wrong type throws InvalidCastException.
+            _Execute((T)parameter);
         }
     }
 }
