@@ -41,21 +41,21 @@ namespace WLSDManagerLib.WLSDCard
         /// only the arrays round-trip.
         /// </summary>
         [XmlIgnore]  // Skip it in serialization
-        public string IP_AddressStr => _ConnectWithCommas(IP_Address);
+        public string IP_AddressStr => _ConnectWithPeriods(IP_Address);
 
         [XmlIgnore]
-        public string Subnet_MaskStr => _ConnectWithCommas(Subnet_Mask);
+        public string Subnet_MaskStr => _ConnectWithPeriods(Subnet_Mask);
 
         [XmlIgnore]
-        public string Default_GatewayStr => _ConnectWithCommas(Default_Gateway);
+        public string Default_GatewayStr => _ConnectWithPeriods(Default_Gateway);
 
         [XmlIgnore]
-        public string Preferred_DNS_ServerStr => _ConnectWithCommas(Preferred_DNS_Server);
+        public string Preferred_DNS_ServerStr => _ConnectWithPeriods(Preferred_DNS_Server);
 
         [XmlIgnore]
-        public string Alternate_DNS_ServerStr => _ConnectWithCommas(Alternate_DNS_Server);
+        public string Alternate_DNS_ServerStr => _ConnectWithPeriods(Alternate_DNS_Server);
 
-        private string _ConnectWithCommas(string[] values)
+        private string _ConnectWithPeriods(string[] values)
         {
             string result = string.Empty;
 

@@ -72,7 +72,7 @@ namespace WLSDManagerLib.WLSDCard
         {
             get
             {
-                return this._ConnectWithCommas(this.IP_Address);
+                return this._ConnectWithPeriods(this.IP_Address);
             }
         }
 
@@ -84,7 +84,7 @@ namespace WLSDManagerLib.WLSDCard
         {
             get
             {
-                return this._ConnectWithCommas(this.Subnet_Mask);
+                return this._ConnectWithPeriods(this.Subnet_Mask);
             }
         }
 
@@ -96,7 +96,7 @@ namespace WLSDManagerLib.WLSDCard
         {
             get
             {
-                return this._ConnectWithCommas(this.Default_Gateway);
+                return this._ConnectWithPeriods(this.Default_Gateway);
             }
         }
 
@@ -108,7 +108,7 @@ namespace WLSDManagerLib.WLSDCard
         {
             get
             {
-                return this._ConnectWithCommas(this.Preferred_DNS_Server);
+                return this._ConnectWithPeriods(this.Preferred_DNS_Server);
             }
         }
 
@@ -117,7 +117,7 @@ namespace WLSDManagerLib.WLSDCard
         {
             get
             {
-                return this._ConnectWithCommas(this.Alternate_DNS_Server);
+                return this._ConnectWithPeriods(this.Alternate_DNS_Server);
             }
         }
 
@@ -126,7 +126,7 @@ namespace WLSDManagerLib.WLSDCard
         /// </summary>
         /// <param name="values">値</param>
         /// <returns>連結した文字列</returns>
-        private string _ConnectWithCommas(string[] values)
+        private string _ConnectWithPeriods(string[] values)
         {
             string result = string.Empty;
             // 未設定ではなければ
