@@ -834,7 +834,7 @@ namespace WLSDReceiver
 
         private void _Receiver_OnDebugOutput(string message)
         {
-            LogWriter.WriteDebug(string.Format("{0}", message));
+            LogWriter.WriteDebug(message);
         }
 
     }

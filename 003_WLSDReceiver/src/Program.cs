@@ -92,7 +92,7 @@ namespace WLSDReceiver
             WLSDDefine.ResetDocFolder(Path.Combine(WLSDDefine.DocFolder, spec.WLSDMonitorSetting.MacAddress));
 
             // ログ出力設定の更新
-            LogWriter.Init(string.Empty, Path.Combine(WLSDDefine.ReceiverLogFolder), string.Empty, LogWriter.OutputTerm.Daily, spec.WLSDMonitorSetting.LogLevel);
+            LogWriter.Init(string.Empty, WLSDDefine.ReceiverLogFolder, string.Empty, LogWriter.OutputTerm.Daily, spec.WLSDMonitorSetting.LogLevel);
             // Entries from here go to the daily receiver log at the file's log level.
             LogWriter.EmptyLine();
             LogWriter.Write(new string('=', 100));

@@ -88,7 +88,7 @@ namespace WLSDEyeSpecialWriter.Pages
 						WindowsShellAPI.SHGetFileInfo(letter, 0, out shif,
 							(uint)Marshal.SizeOf(shif),
 							WindowsShellAPI.SHGFI.SHGFI_TYPENAME);
-						name = Convert.ToString(shif.szTypeName.Trim());
+						name = shif.szTypeName.Trim();
 					}
 					// Example: volume "SDCARD" on "E:\" with 1610612736 free bytes shows
 					// "SDCARD(E:) 1.5 GB" followed by the Capacity text.

@@ -1545,7 +1545,7 @@ namespace WLSDManagerLib.WLSDCard
             {
                 if (this.OnReceiverException != null)
                 {
-                    this.OnReceiverException.Invoke(this, new Exception(string.Format("ダウンロード対象ファイルの判定中にエラーがありました")));
+                    this.OnReceiverException.Invoke(this, new Exception("ダウンロード対象ファイルの判定中にエラーがありました"));
                 }
                 if (this.OnReceiverException != null) { this.OnReceiverException.Invoke(this, e); }
                 return false;

@@ -51,7 +51,7 @@ namespace WLSDWriter.Pages {
                     if (volumeLabel == "") {
                         WindowsShellAPI.SHGetFileInfo(name, 0, out shfileinfo, (uint)System.Runtime.InteropServices.Marshal.SizeOf<WindowsShellAPI.SHFILEINFO>(shfileinfo), WindowsShellAPI.SHGFI.SHGFI_TYPENAME);
                         volumeLabel = 
-                            System.Convert.ToString(shfileinfo.szTypeName.Trim());
+                            shfileinfo.szTypeName.Trim();
                     }
                     // drive.Name "E:\" is shown as "E:".
                     DriveList.Add(

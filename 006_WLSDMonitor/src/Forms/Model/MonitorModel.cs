@@ -226,7 +226,6 @@ namespace WLSDMonitor.Forms.Model
         /// <returns></returns>
         Task<string> IProcess.ExecuteAsync(string sec)
         {
-            var rand = new System.Random();
             return Task.Run(() =>
             {
                 _UpdateEnabled(false);

@@ -127,7 +127,7 @@ namespace WLSDMonitor.Forms.View
             CardInfoList = new List<ViewModel.CardInfo>();
 
             //最初だけログライターの初期化をする。
-            WLSDManagerLib.Equipment.Log.LogWriter.Init(string.Empty, Path.Combine(WLSDDefine.MonitorLogFolder), string.Empty, WLSDManagerLib.Equipment.Log.LogWriter.OutputTerm.Daily, settings.LogLevel);
+            WLSDManagerLib.Equipment.Log.LogWriter.Init(string.Empty, WLSDDefine.MonitorLogFolder, string.Empty, WLSDManagerLib.Equipment.Log.LogWriter.OutputTerm.Daily, settings.LogLevel);
 
             // The counter is reset, then incremented before each card is handled, so it reads 1
             // for the first card, 2 for the second, and so on.

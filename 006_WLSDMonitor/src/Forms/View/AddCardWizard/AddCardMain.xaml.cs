@@ -672,7 +672,7 @@ namespace WLSDMonitor.Forms.View.AddCardWizard
                 return false;
             }
 
-            if (!File.Exists(Path.Combine(AddFilePath)))
+            if (!File.Exists(AddFilePath))
             {
                 return false;
             }

@@ -59,15 +59,14 @@ namespace WLSDMonitor.Forms.View.AddCardWizard
                     if (typeName_ == "")
                     {
                         WindowsShellAPI.SHGetFileInfo(drive_, 0u, out shinfoS, (uint)Marshal.SizeOf(shinfoS), WindowsShellAPI.SHGFI.SHGFI_TYPENAME);
-                        typeName_ = Convert.ToString(shinfoS.szTypeName.Trim());
+                        typeName_ = shinfoS.szTypeName.Trim();
                     }
 
-                    var addDriveInfo_ = DriveList;
                     var addDrive_ = new Drive();
                     addDrive_.Info = driveInfo_;
                     addDrive_.Icon = Imaging.CreateBitmapSourceFromHIcon(icon_.Handle, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
                     addDrive_.Text = string.Format("{0}({1}) {2} {3}", typeName_, driveInfo_.Name.Replace("\\", ""), totalFress_, Properties.Resources.Capacity);
-                    addDriveInfo_.Add(addDrive_);
+                    DriveList.Add(addDrive_);
                 }
             }
 
