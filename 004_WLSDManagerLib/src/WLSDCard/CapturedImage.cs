@@ -501,8 +501,8 @@ namespace WLSDManagerLib.WLSDCard
             // Only top-level folders whose name parses exactly as yyyyMMdd are considered; other
             // names are skipped. The cutoff is 30 days before today: a folder dated 31 days back
             // is deleted, one dated 30 days back is kept.
-            DateTime deletionDate = DateTime.Today;
-            DateTime today = DateTime.Today.AddDays(-30);
+            DateTime folderDate = DateTime.Today;
+            DateTime cutoffDate = DateTime.Today.AddDays(-30);
 
             if (!Directory.Exists(WLSDDefine.CapturedListFolder))
             {
@@ -511,12 +511,12 @@ namespace WLSDManagerLib.WLSDCard
 
             foreach (var dir in Directory.GetDirectories(WLSDDefine.CapturedListFolder, "*", SearchOption.TopDirectoryOnly))
             {
-                if (!DateTime.TryParseExact(Path.GetFileName(dir), "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out deletionDate))
+                if (!DateTime.TryParseExact(Path.GetFileName(dir), "yyyyMMdd", null, System.Globalization.DateTimeStyles.None, out folderDate))
                 {
                     continue;
                 }
 
-                if (deletionDate < today)
+                if (folderDate < cutoffDate)
                 {
                     // Deletes recursively. An exception here is not caught and stops the remaining
                     // folders.

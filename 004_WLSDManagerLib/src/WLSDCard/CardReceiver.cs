@@ -1256,7 +1256,7 @@ namespace WLSDManagerLib.WLSDCard
 
         protected virtual void _Execute()
         {
-            string[] requestDebug301Params = null;
+            string[] requestDebug304Params = null;
 
             try
             {
@@ -1270,10 +1270,10 @@ namespace WLSDManagerLib.WLSDCard
                         this.OnSendVendorCgiCanceld?.Invoke(this, VendorCgiType.Op304, EnumVendorCGICancelStat.BadIDKind);
                         return;
                     }
-                    requestDebug301Params = this._RequestDebugInputParams(VendorCgiType.Op304);//デバック用入力コマンド追加
-                    if (requestDebug301Params != null)
+                    requestDebug304Params = this._RequestDebugInputParams(VendorCgiType.Op304);//デバック用入力コマンド追加
+                    if (requestDebug304Params != null)
                     {
-                        this._SendVendorCgi<API.Command.ApiVendor304>(VendorCgiType.Op304, requestDebug301Params);
+                        this._SendVendorCgi<API.Command.ApiVendor304>(VendorCgiType.Op304, requestDebug304Params);
                     }
                     else
                     {
@@ -1560,7 +1560,7 @@ namespace WLSDManagerLib.WLSDCard
             try
             {
                 System.Net.HttpWebRequest webRequest = null;
-                string thumbUrl = string.Empty, localungPath = string.Empty;
+                string thumbUrl = string.Empty, thumbSavePath = string.Empty;
                 string requestUrl = string.Empty;
                 bool isReceiveCompleted = false;
                 int receiveError = 0;
@@ -1626,8 +1626,8 @@ namespace WLSDManagerLib.WLSDCard
                         DateTime downloadStartTime = DateTime.Now;
 
                         //サムネイル保存
-                        localungPath = "";
-                        localungPath = string.Format(@"{0}\{1}\{2}"
+                        thumbSavePath = "";
+                        thumbSavePath = string.Format(@"{0}\{1}\{2}"
                             , WLSDDefine.CapturedListFolder
                             , TransferYMD
                             , string.Format("{0}_{1}{2}"
@@ -1635,14 +1635,14 @@ namespace WLSDManagerLib.WLSDCard
                                 , this._DttmToUTCString(downloadStartTime).Replace(":", String.Empty)
                                 , Path.GetExtension(f.FileNm))
                             );
-                        if (!Directory.Exists(Path.GetDirectoryName(localungPath)))
+                        if (!Directory.Exists(Path.GetDirectoryName(thumbSavePath)))
                         {
-                            Directory.CreateDirectory(Path.GetDirectoryName(localungPath));
+                            Directory.CreateDirectory(Path.GetDirectoryName(thumbSavePath));
                         }
 
                         if (ThumbnailImage != null)
-                            ThumbnailImage.Save(localungPath);
-                        _SendProgress(Path.GetExtension(f.FileNm), localungPath);
+                            ThumbnailImage.Save(thumbSavePath);
+                        _SendProgress(Path.GetExtension(f.FileNm), thumbSavePath);
                         // ダウンロードURL部の作成
 
                         //mod-start bug_1249.プロトコルhttpsの場合、monitorのCardNameプロパティ
@@ -1767,7 +1767,7 @@ namespace WLSDManagerLib.WLSDCard
                                     this.OnDownloadSaveComplete.Invoke(this, savePath);
                                 }
                                 this.UnReceiveFiles--;
-                                _SendProgress(Path.GetExtension(savePath), localungPath);
+                                _SendProgress(Path.GetExtension(savePath), thumbSavePath);
                             }
                             else
                             {
@@ -1776,11 +1776,11 @@ namespace WLSDManagerLib.WLSDCard
                                     File.Delete(tempPath);
                                 }
                                 //受信が完了できていなかったため、サムネイルを削除する
-                                if (localungPath != string.Empty)
+                                if (thumbSavePath != string.Empty)
                                 {
-                                    if (File.Exists(localungPath))
+                                    if (File.Exists(thumbSavePath))
                                     {
-                                        File.Delete(localungPath);
+                                        File.Delete(thumbSavePath);
                                     }
                                 }
 

@@ -100,8 +100,8 @@ namespace WLSDWriter.Pages {
             this._Worker.ReportProgress(1);
             // A new APPINFO value is made on every write: the "N" format gives 32 hex digits and
             // the first 16 are kept. It must be set before Save below so CONFIG carries it.
-            string key = System.Guid.NewGuid().ToString("N").Substring(0, 16);
-            this.CardSpec.WLSDCardSetting.CONFIG.APPINFO = key;
+            string appInfo = System.Guid.NewGuid().ToString("N").Substring(0, 16);
+            this.CardSpec.WLSDCardSetting.CONFIG.APPINFO = appInfo;
             this._Worker.ReportProgress(10);
             WLSDWriter.Text.Configuration c = new Configuration(this.CardSpec);
             this._Worker.ReportProgress(20);

@@ -197,7 +197,6 @@ namespace WLSDMonitor.Forms.View
             String cardSpecPath = WLSDDefine.CurrentDocFolder + "\\" + "CardSpecFolder" + @"\" + macAddress + ".xml";
             WLSDCardSettings bkCardSettings = WLSDCardSettings.Load();
             WLSDCardSpec bkCard = WLSDCardSpec.Load(cardSpecPath);
-            String cardType = bkCard.WLSDMonitorSetting.MacAddress;
             // Equipment_Type "1" switches to WLSDEyeSpecialWriter.exe; every other value keeps
             // WLSDWriter.exe.
             if (bkCard.WLSDMonitorSetting.Equipment_Type == "1")   // SPi.BIT差し替え
