@@ -481,7 +481,6 @@ namespace WLSDManagerLib.WLSDCard
                                 }
                             }
 
-                            //CR登録対象外対応 - S
                             LogWriter.WriteDebug("受信前準備(条件手前)：CameraType = " + this.CameraIdentify.CameraType);
                             if (this.CameraIdentify.CameraType == "07" ||
                                 this.CameraIdentify.CameraType == "08")
@@ -520,7 +519,6 @@ namespace WLSDManagerLib.WLSDCard
                                 }
                                 CapturedImage.Load(this.CapturedListPath, this.CapturedCopyPath);
                             }
-                            //CR登録対象外対応 - E
                             this._Polling(true);
 
                             this.ReceivingStat = EnumReceivingStat.StandbyOK;
@@ -539,7 +537,6 @@ namespace WLSDManagerLib.WLSDCard
 
                             do
                             {
-                                //CR登録対象外対応 - S
                                 //最新の機器情報を取得
                                 LogWriter.WriteDebug("受信(条件手前)：CameraType = " + this.CameraIdentify.CameraType);
                                 if (this.CameraIdentify.CameraType == "07" ||
@@ -579,7 +576,6 @@ namespace WLSDManagerLib.WLSDCard
                                         break;
                                     }
                                 }
-                                //CR登録対象外対応 - E
                                 this.ReceivingStat = EnumReceivingStat.ListGetting;
                                 this.UnReceiveFiles = this._Inquiry();
                                 this.MaxUnReceiveFiles = this.UnReceiveFiles;
@@ -742,7 +738,7 @@ namespace WLSDManagerLib.WLSDCard
                 this.IsRunning = false;
                 this.IsSendVendor301 = false;
                 this.moniterInfo = new WLSDMoniterInfo();
-                this.ReceivingInfo = new System.Collections.Generic.Dictionary<RECEIVING_INFO_KEY, object>();//bug_1310.string→object
+                this.ReceivingInfo = new System.Collections.Generic.Dictionary<RECEIVING_INFO_KEY, object>();
                 this.CardSettings = cardSettings;
                 this.Connection.Protocol = cardSpec.WLSDMonitorSetting.Protocol;
 
@@ -941,7 +937,7 @@ namespace WLSDManagerLib.WLSDCard
                     message = string.Format("固定IPの利用が指定されています（{0}）", CardSpec.WLSDMonitorSetting.IpAddressStr);
                 }
 
-                //mod-start bug_1249.プロトコルhttpsの場合、monitorのCardNameプロパティ
+                //プロトコルhttpsの場合、monitorのCardNameプロパティ
                 string urlParam = "";
 
                 if (CardSpec.WLSDMonitorSetting.Protocol == "https")
@@ -955,7 +951,6 @@ namespace WLSDManagerLib.WLSDCard
 
                 Connection.Init(urlParam, CardSpec.WLSDMonitorSetting.RequestTimeout, CardSpec.WLSDMonitorSetting.MaxRequestRetry);
                 moniterInfo.ipAddress = CardSpec.WLSDMonitorSetting.IpAddressStr;
-                //mod-end bug_1249
 
                 if (this.OnDNSResolutionCompleted != null)
                 {
@@ -1466,7 +1461,7 @@ namespace WLSDManagerLib.WLSDCard
         }
 
         /// <summary>
-        /// catalog.cgi にリクエストを送信し、応答から未受信ファイルのリストを生成する。再帰的に動作する。
+        /// command.cgi?op=100 にリクエストを送信し、応答から未受信ファイルのリストを生成する。再帰的に動作する。
         /// </summary>
         private void _InquiryRecursive(string parentFolderPath)
         {
@@ -1590,7 +1585,7 @@ namespace WLSDManagerLib.WLSDCard
                         //URLの作成
                         try
                         {
-                            //mod-start bug_1249.プロトコルhttpsの場合、monitorのCardNameプロパティ
+                            //プロトコルhttpsの場合、monitorのCardNameプロパティ
                             if (CardSpec.WLSDMonitorSetting.Protocol == "https")
                             {
                                 thumbUrl = string.Format("{0}://{1}/thumbnail.cgi?{2}", 
@@ -1606,7 +1601,6 @@ namespace WLSDManagerLib.WLSDCard
                                                           f.FullPath);
                             }
                             LogWriter.WriteDebug("url = " + thumbUrl);
-                            //mod-end bug_1249
                             //moniter-0. サムネ表示
                             moniterInfo.status = 3;
                             this.ThumbnailImage = this._GetImage(thumbUrl);
@@ -1645,7 +1639,7 @@ namespace WLSDManagerLib.WLSDCard
                         _SendProgress(Path.GetExtension(f.FileNm), thumbSavePath);
                         // ダウンロードURL部の作成
 
-                        //mod-start bug_1249.プロトコルhttpsの場合、monitorのCardNameプロパティ
+                        //プロトコルhttpsの場合、monitorのCardNameプロパティ
                         if (CardSpec.WLSDMonitorSetting.Protocol == "https")
                         {
                             requestUrl = string.Format("{0}://{1}/{2}", 
@@ -1661,7 +1655,6 @@ namespace WLSDManagerLib.WLSDCard
                                                         f.FullPath);
                         }
                         LogWriter.WriteDebug("url = " + requestUrl);
-                        //mod-end bug_1249
                         webRequest = System.Net.WebRequest.Create(requestUrl) as System.Net.HttpWebRequest;
                         webRequest.Timeout = this.CardSpec.WLSDMonitorSetting.RequestTimeout;
                         string tempPath = System.IO.Path.GetTempFileName();
@@ -1995,13 +1988,13 @@ namespace WLSDManagerLib.WLSDCard
                 ReceivingInfo[RECEIVING_INFO_KEY.CAMERATYPE] = moniterInfo.status;
                 ReceivingInfo[RECEIVING_INFO_KEY.MACADDRESS] = moniterInfo.macAdress_card;
                 ReceivingInfo[RECEIVING_INFO_KEY.IPADDRESS] = moniterInfo.ipAddress;
-                ReceivingInfo[RECEIVING_INFO_KEY.USEDPERCENT] = moniterInfo.usedPercent;//bug_1310.string→object
-                ReceivingInfo[RECEIVING_INFO_KEY.TOTALSIZE] = moniterInfo.totalBytes;//bug_1310.string→object
+                ReceivingInfo[RECEIVING_INFO_KEY.USEDPERCENT] = moniterInfo.usedPercent;
+                ReceivingInfo[RECEIVING_INFO_KEY.TOTALSIZE] = moniterInfo.totalBytes;
                 ReceivingInfo[RECEIVING_INFO_KEY.CREATEDATETIME] = moniterInfo.createDttm;
                 ReceivingInfo[RECEIVING_INFO_KEY.WIFI_MODE] = moniterInfo.mode;
                 ReceivingInfo[RECEIVING_INFO_KEY.WIFI_SSID] = moniterInfo.ssid;
                 ReceivingInfo[RECEIVING_INFO_KEY.WIFI_MACADDR] = moniterInfo.macAddress_ap;
-                ReceivingInfo[RECEIVING_INFO_KEY.WIFI_RSSI] = moniterInfo.rssi;//bug_1310.string→object
+                ReceivingInfo[RECEIVING_INFO_KEY.WIFI_RSSI] = moniterInfo.rssi;
 
                 if((await this._Monitor.StatusToMonitor(ReceivingInfo)).Equals("exit"))
                 {
@@ -2009,7 +2002,7 @@ namespace WLSDManagerLib.WLSDCard
                 }
                 else
                 {
-                    //bug_1664_通信エラー重複通知
+                    //通信エラー重複通知
                     this.connectFlg = true;
                 }
 
@@ -2017,7 +2010,6 @@ namespace WLSDManagerLib.WLSDCard
 
             catch
             {
-                //bug_1664
                 this.OnDebugOutput?.Invoke("受信状況の送信失敗");
             }
         }
