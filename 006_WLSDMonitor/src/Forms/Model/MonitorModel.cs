@@ -438,7 +438,7 @@ namespace WLSDMonitor.Forms.Model
                 Application.Current.Dispatcher.Invoke(() =>
                 {
                     var appMsg = new View.MessageBox(string.Format(Properties.Resources.InfoMsgTitleContent, CurrentAssembly.Title),
-                                                message, true, 1);
+                                                message, true, ComDefines.MsgKindWarn);
                     appMsg.Owner = Application.Current.MainWindow;
                     appMsg.ShowDialog();
                     // Closing the dialog any way other than OK counts as Cancel.
@@ -470,7 +470,7 @@ namespace WLSDMonitor.Forms.Model
                 Application.Current.Dispatcher.Invoke(() =>
                 {
                     var errMsg = new View.MessageBox(string.Format(Properties.Resources.ErrMsgTitleContent, CurrentAssembly.Title),
-                                                Properties.Resources.CertUnhandledBody, false, 2);
+                                                Properties.Resources.CertUnhandledBody, false, ComDefines.MsgKindErr);
                     errMsg.Owner = Application.Current.MainWindow;
                     errMsg.ShowDialog();
                 });

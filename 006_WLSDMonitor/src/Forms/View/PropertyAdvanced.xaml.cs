@@ -127,7 +127,7 @@ namespace WLSDMonitor.Forms.View
         {
             string title = string.Empty;
             string content = string.Empty;
-            int img = 0;
+            int msgKind = ComDefines.MsgKindNone;
             // 0 is success, 1 and 2 each have their own message, and any other value reports a
             // general failure.
             switch (_SureFile.checkSureFireInstalled())
@@ -135,27 +135,27 @@ namespace WLSDMonitor.Forms.View
                 case 0:
                     title = string.Format(Properties.Resources.InfoMsgTitleContent, CurrentAssembly.Title);
                     content = Properties.Resources.LinkSureFileSuccessMessageContent;
-                    img = 0;
+                    msgKind = ComDefines.MsgKindNone;
                     break;
                 case 1:
                     title = string.Format(Properties.Resources.ErrMsgTitleContent, CurrentAssembly.Title);
                     content = Properties.Resources.LinkSureFileNotInstalledMessageContent;
-                    img = 2;
+                    msgKind = ComDefines.MsgKindErr;
                     break;
                 case 2:
                     title = string.Format(Properties.Resources.ErrMsgTitleContent, CurrentAssembly.Title);
                     content = Properties.Resources.LinkSureFileOldMessageContent;
-                    img = 2;
+                    msgKind = ComDefines.MsgKindErr;
                     break;
                 default:
                     title = string.Format(Properties.Resources.ErrMsgTitleContent, CurrentAssembly.Title);
                     content = Properties.Resources.LinkSureFileFailedMessageContent;
-                    img = 2;
+                    msgKind = ComDefines.MsgKindErr;
                     break;
             }
 
 
-            MessageBox msgbox = new MessageBox(title, content, false, img);
+            MessageBox msgbox = new MessageBox(title, content, false, msgKind);
             msgbox.Owner = Window.GetWindow(this);
             msgbox.ShowDialog();
             
@@ -327,7 +327,7 @@ namespace WLSDMonitor.Forms.View
                 // OK.
                 if (_SureFile.checkSureFireInstalled() != 0)
                 {
-                    MessageBox msgbox = new MessageBox(string.Format(Properties.Resources.ErrMsgTitleContent, CurrentAssembly.Title), Properties.Resources.SureFileCheckFalseContent, false, 2);
+                    MessageBox msgbox = new MessageBox(string.Format(Properties.Resources.ErrMsgTitleContent, CurrentAssembly.Title), Properties.Resources.SureFileCheckFalseContent, false, ComDefines.MsgKindErr);
                     msgbox.Owner = Window.GetWindow(this);
                     msgbox.ShowDialog();
 

@@ -221,7 +221,7 @@ namespace WLSDMonitor.Forms.View
             {
                 if (!proc.Start())
                 {
-                    MessageBox messageBoxDialog = new MessageBox(string.Format(global::WLSDMonitor.Properties.Resources.ErrMsgTitleContent, Common.CurrentAssembly.Title), global::WLSDMonitor.Properties.Resources.WLSDWriterExeErrContent, false, 2);
+                    MessageBox messageBoxDialog = new MessageBox(string.Format(global::WLSDMonitor.Properties.Resources.ErrMsgTitleContent, Common.CurrentAssembly.Title), global::WLSDMonitor.Properties.Resources.WLSDWriterExeErrContent, false, Common.ComDefines.MsgKindErr);
                     messageBoxDialog.Owner = Window.GetWindow(this);
                     messageBoxDialog.ShowDialog();
 
@@ -268,7 +268,7 @@ namespace WLSDMonitor.Forms.View
                 // バックアップ削除
                 bkCardSpec.DeleteBuckUp();
                 bkCardSettings.DeleteBuckUp();
-                MessageBox messageBoxDialog = new MessageBox(string.Format(global::WLSDMonitor.Properties.Resources.ErrMsgTitleContent, Common.CurrentAssembly.Title), global::WLSDMonitor.Properties.Resources.WLSDWriterExeErrContent, false, 2);
+                MessageBox messageBoxDialog = new MessageBox(string.Format(global::WLSDMonitor.Properties.Resources.ErrMsgTitleContent, Common.CurrentAssembly.Title), global::WLSDMonitor.Properties.Resources.WLSDWriterExeErrContent, false, Common.ComDefines.MsgKindErr);
                 messageBoxDialog.Owner = Window.GetWindow(this);
                 messageBoxDialog.ShowDialog();
 

@@ -333,7 +333,7 @@ namespace WLSDMonitor.Forms.View
             {
                 if (!p.Start())
                 {
-                    MessageBox errorMessageBox = new MessageBox(string.Format(Properties.Resources.ErrMsgTitleContent, Common.CurrentAssembly.Title), Properties.Resources.WLSDWriterExeErrContent, false, 2) { Owner = Windows.Window.GetWindow(this) };
+                    MessageBox errorMessageBox = new MessageBox(string.Format(Properties.Resources.ErrMsgTitleContent, Common.CurrentAssembly.Title), Properties.Resources.WLSDWriterExeErrContent, false, Common.ComDefines.MsgKindErr) { Owner = Windows.Window.GetWindow(this) };
                     errorMessageBox.ShowDialog();
                     if (errorMessageBox.Result == MessageBoxResult.OK) { return blRet; }
                 }
@@ -379,7 +379,7 @@ namespace WLSDMonitor.Forms.View
                 bkCardSpec.DeleteBuckUp();
                 bkCardSettings.DeleteBuckUp();
 
-                MessageBox errorMessageBox = new MessageBox(string.Format(Properties.Resources.ErrMsgTitleContent, Common.CurrentAssembly.Title), Properties.Resources.WLSDWriterExeErrContent, false, 2) { Owner = Windows.Window.GetWindow(this) };
+                MessageBox errorMessageBox = new MessageBox(string.Format(Properties.Resources.ErrMsgTitleContent, Common.CurrentAssembly.Title), Properties.Resources.WLSDWriterExeErrContent, false, Common.ComDefines.MsgKindErr) { Owner = Windows.Window.GetWindow(this) };
                 errorMessageBox.ShowDialog();
                 return false;
             }

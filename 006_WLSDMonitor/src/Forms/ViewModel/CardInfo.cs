@@ -43,7 +43,7 @@ public class CardInfo : ViewModelBase
                     // Receiving is refused when the card has no write permission. The switch goes
                     // back to off and the button is re-enabled, and no status is saved.
                     new MessageBox(string.Format(Resources.ErrMsgTitleContent, CurrentAssembly.Title),
-                        Resources.CardNotWritingErrContent, false, 2)
+                        Resources.CardNotWritingErrContent, false, ComDefines.MsgKindErr)
                     {
                         // 配置位置 参照元となるWindowの情報を詰める
                         Left = Settings.Default.MainWindow_Left,
@@ -64,7 +64,7 @@ public class CardInfo : ViewModelBase
                 if (!IsCorrectDestinationFolderPath)
                 {
                     new MessageBox(string.Format(Resources.ErrMsgTitleContent, CurrentAssembly.Title),
-                        Resources.DestinationFolderPathErrContent, false, 2)
+                        Resources.DestinationFolderPathErrContent, false, ComDefines.MsgKindErr)
                     {
                         // 配置位置 参照元となるWindowの情報を詰める
                         Left = Settings.Default.MainWindow_Left,
