@@ -88,7 +88,7 @@ namespace WLSDMonitor.Common
 
                 if (hKey1 == null)
                 {
-                    ret = 1;                                   //メジャーバージョン取得ノード（エントリ）が取得できない場合 => インストールされていないと判断する
+                    ret = ComDefines.SureFileCheckNotIns;                                   //メジャーバージョン取得ノード（エントリ）が取得できない場合 => インストールされていないと判断する
                     return ret;
                 }
 
@@ -107,7 +107,7 @@ namespace WLSDMonitor.Common
                 float must = ConvertToFloat(ComDefines.MinVersion);
 
                 if (current < must)
-                    ret = 2;                                   //バージョンが最低必要バージョンに満たない場合 => 最低必要バージョン未満と判断する
+                    ret = ComDefines.SureFileCheckNotVer;                                   //バージョンが最低必要バージョンに満たない場合 => 最低必要バージョン未満と判断する
                 else
                 {
                     //パスを取得する
@@ -116,13 +116,13 @@ namespace WLSDMonitor.Common
                     // If DefImp is absent, GetValue returns null and the result is still 0.
                     this._ImportFolderPath = (string)hKey1.GetValue("DefImp");
               
-                    ret = 0;                                    //ここまで到達した場合 => インストール済みと判断する
+                    ret = ComDefines.SureFileCheckOK;                                    //ここまで到達した場合 => インストール済みと判断する
                 }
             }
             catch
             {
                 // Any exception, including denied registry access, is reported as 3.
-                ret = 3;
+                ret = ComDefines.SureFileCheckErr;
             }
             finally
             {

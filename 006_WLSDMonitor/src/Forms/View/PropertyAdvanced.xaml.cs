@@ -132,17 +132,17 @@ namespace WLSDMonitor.Forms.View
             // general failure.
             switch (_SureFile.checkSureFireInstalled())
             { 
-                case 0:
+                case ComDefines.SureFileCheckOK:
                     title = string.Format(Properties.Resources.InfoMsgTitleContent, CurrentAssembly.Title);
                     content = Properties.Resources.LinkSureFileSuccessMessageContent;
                     msgKind = ComDefines.MsgKindNone;
                     break;
-                case 1:
+                case ComDefines.SureFileCheckNotIns:
                     title = string.Format(Properties.Resources.ErrMsgTitleContent, CurrentAssembly.Title);
                     content = Properties.Resources.LinkSureFileNotInstalledMessageContent;
                     msgKind = ComDefines.MsgKindErr;
                     break;
-                case 2:
+                case ComDefines.SureFileCheckNotVer:
                     title = string.Format(Properties.Resources.ErrMsgTitleContent, CurrentAssembly.Title);
                     content = Properties.Resources.LinkSureFileOldMessageContent;
                     msgKind = ComDefines.MsgKindErr;
@@ -161,7 +161,7 @@ namespace WLSDMonitor.Forms.View
             
             // The check runs again instead of reusing the result shown above. Any nonzero result
             // moves the destination back to the folder option.
-            if (_SureFile.checkSureFireInstalled() == 0)
+            if (_SureFile.checkSureFireInstalled() == ComDefines.SureFileCheckOK)
             {
                 if (!Directory.Exists(_SureFile.ImportFolderPath))
                 {
@@ -325,7 +325,7 @@ namespace WLSDMonitor.Forms.View
                 // The install check is repeated at save time. On failure the window stays open,
                 // and the destination switches to the folder option only when the message returns
                 // OK.
-                if (_SureFile.checkSureFireInstalled() != 0)
+                if (_SureFile.checkSureFireInstalled() != ComDefines.SureFileCheckOK)
                 {
                     MessageBox msgbox = new MessageBox(string.Format(Properties.Resources.ErrMsgTitleContent, CurrentAssembly.Title), Properties.Resources.SureFileCheckFalseContent, false, ComDefines.MsgKindErr);
                     msgbox.Owner = Window.GetWindow(this);

@@ -80,7 +80,7 @@ namespace WLSDMonitor.Forms.View
         {
             SureFileCheck sre = new SureFileCheck();
             // Any nonzero result is treated as not installed.
-            if (sre.checkSureFireInstalled() != 0)
+            if (sre.checkSureFireInstalled() != Common.ComDefines.SureFileCheckOK)
             {
                 MessageBox alert = new MessageBox(String.Format(Properties.Resources.ErrMsgTitleContent, CurrentAssembly.Title), Properties.Resources.SureFileCheckFalseContent, false, (int)MessageBoxModel.ButtonEnum.YES)
                 {

@@ -201,7 +201,7 @@ namespace WLSDMonitor.Forms.View.AddEyeSpecialWizard
             if (index == _UriList.Count - 1)
             {
                 //sureファイルの確認
-                if (this._SureFile.checkSureFireInstalled() == 0)
+                if (this._SureFile.checkSureFireInstalled() == Common.ComDefines.SureFileCheckOK)
                 {
                     if (!System.IO.Directory.Exists(_SureFile.ImportFolderPath))
                     {
