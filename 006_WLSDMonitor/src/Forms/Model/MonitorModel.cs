@@ -147,7 +147,7 @@ namespace WLSDMonitor.Forms.Model
             // end the new one.
             _IsExit = false;
             Process process = Process.Start(fileName, "\"" + xmlName + "\"");
-            _UpdateConnectStatus(1);
+            _UpdateConnectStatus(ComDefines.CStatusSearching);
             //プロセス終了を検知する関数が実行されるよう設定
             process.EnableRaisingEvents = true;
             process.Exited += Process_Exited;
@@ -174,7 +174,7 @@ namespace WLSDMonitor.Forms.Model
             {
                 ToggleButtonStatus.SaveStatus(this._MacAddress, false);
             }
-            _UpdateConnectStatus(7);
+            _UpdateConnectStatus(ComDefines.CStatusStopped);
             // This task is not awaited, so the rest of the stop path runs without the five-second
             // delay.
             OutputConnectStatusStopping();
@@ -188,7 +188,7 @@ namespace WLSDMonitor.Forms.Model
         /// </summary>
         public void ExitReciever()
         {
-            _UpdateConnectStatus(6);
+            _UpdateConnectStatus(ComDefines.CStatusWaiting);
             // This only sets a flag. The receiver is told to stop by the "exit" reply to its next
             // StatusToMonitor call.
             _IsExit = true;
@@ -308,7 +308,7 @@ namespace WLSDMonitor.Forms.Model
                 float usedPercent = (float)receivingInfo[Service.RECEIVING_INFO_KEY.USEDPERCENT];
                 string lastReceiveDttm = ((DateTime)receivingInfo[Service.RECEIVING_INFO_KEY.CREATEDATETIME]).ToString("yyyy/MM/dd HH:mm");
 
-                if (connectStatus == 2 || connectStatus == 3)
+                if (connectStatus == ComDefines.CStatusConnected || connectStatus == ComDefines.CStatusTransferring)
                 {
                     //部分的な接続以上のときのみ更新
                     if (capacity != 0)
@@ -377,7 +377,7 @@ namespace WLSDMonitor.Forms.Model
                 // This keeps the stopped status 7 visible for five seconds before the idle status
                 // 0 is shown.
                 System.Threading.Thread.Sleep(5000);
-                _UpdateConnectStatus(0);
+                _UpdateConnectStatus(ComDefines.CStatusStopping);
             });
         }
         

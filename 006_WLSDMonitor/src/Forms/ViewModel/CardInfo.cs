@@ -21,7 +21,7 @@ public class CardInfo : ViewModelBase
     {
         // This runs before the model and CardSpec exist. Code 0 hits the default branch, which
         // sets the initial Stopping text without touching CardSpec.
-        UpdateConnectStatus(0);
+        UpdateConnectStatus(ComDefines.CStatusStopping);
 
         // Model
         _Model = new MonitorModel(UpdateProperty, UpdateButtonEnabled, UpdateSwitch, UpdateThumbnail, UpdateProgress,
@@ -496,28 +496,28 @@ public class CardInfo : ViewModelBase
             // 6・・・Waiting
             // 7・・・Stopped
             // default ・・・Stopping
-            case 1:
+            case ComDefines.CStatusSearching:
                 connectStatus = Resources.ConnectStatusSearchingContent;
                 break;
-            case 2:
+            case ComDefines.CStatusConnected:
                 connectStatus = Resources.ConnectStatusConnectingContent;
                 break;
-            case 3:
+            case ComDefines.CStatusTransferring:
                 connectStatus = Resources.ConnectStatusTransferringContent;
                 break;
-            case 4:
+            case ComDefines.CStatusIdling:
                 connectStatus = Resources.ConnectStatusIdlingContent;
                 break;
-            case 5:
+            case ComDefines.CStatusDisconnected:
                 connectStatus = Resources.ConnectStatusDisconnectedContent;
                 // A disconnect also clears the thumbnail so the last picture is not left on
                 // screen.
                 UpdateThumbnail(string.Empty, string.Empty);
                 break;
-            case 6:
+            case ComDefines.CStatusWaiting:
                 connectStatus = Resources.ConnectStatusWaitingContent;
                 break;
-            case 7:
+            case ComDefines.CStatusStopped:
                 connectStatus = Resources.ConnectStatusStoppedContent;
                 break;
 
