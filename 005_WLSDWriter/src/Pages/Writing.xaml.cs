@@ -19,9 +19,9 @@ namespace WLSDWriter.Pages {
             public Byte PreventMediaRemoval;
         }
         private static class IOControl {
-            public static readonly uint IOCTL_SCSI_BASE = 0x00000004;
+            public static readonly uint IOCTL_SCSI_BASE = FILE_DEVICE_CONTROLLER;
             public const uint FILE_ANY_ACCESS = 0;
-            public const uint FILE_SPECIAL_ACCESS = 0;
+            public const uint FILE_SPECIAL_ACCESS = FILE_ANY_ACCESS;
             public const uint FILE_READ_ACCESS = 1;
             public const uint FILE_WRITE_ACCESS = 2;
 
@@ -38,7 +38,7 @@ namespace WLSDWriter.Pages {
             public const uint FILE_DEVICE_FILE_SYSTEM = 0x00000009;
             public const uint FILE_DEVICE_MASS_STORAGE = 0x0000002d;
             public static readonly uint IOCTL_SCSI_PASS_THROUGH_DIRECT = CTL_CODE(IOCTL_SCSI_BASE, 0x0405, METHOD_BUFFERED, FILE_READ_ACCESS | FILE_WRITE_ACCESS);
-            public static readonly uint FSCTL_BASE = 0x0009;
+            public static readonly uint FSCTL_BASE = FILE_DEVICE_FILE_SYSTEM;
             public static readonly uint FSCTL_LOCK_VOLUME = CTL_CODE(FSCTL_BASE, 6, METHOD_BUFFERED, FILE_ANY_ACCESS);
             public static readonly uint FSCTL_DISMOUNT_VOLUME = CTL_CODE(FSCTL_BASE, 8, METHOD_BUFFERED, FILE_ANY_ACCESS);
             public static readonly uint IOCTL_STORAGE_BASE = FILE_DEVICE_MASS_STORAGE;

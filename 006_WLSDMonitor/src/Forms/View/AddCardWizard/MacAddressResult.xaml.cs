@@ -25,7 +25,7 @@ namespace WLSDMonitor.Forms.View.AddCardWizard
             private static uint CTL_CODE(uint t, uint f, uint m, uint a) { return (t << 16 | a << 14 | f << 2 | m); }
 
             public const uint FILE_ANY_ACCESS = 0x00000000;
-            public const uint FILE_SPECIAL_ACCESS = 0x00000000;
+            public const uint FILE_SPECIAL_ACCESS = FILE_ANY_ACCESS;
             public const uint FILE_READ_ACCESS = 0x00000001;
             public const uint FILE_WRITE_ACCESS = 0x00000002;
             public const byte SCSI_IOCTL_DATA_OUT = 0x00;
