@@ -14,12 +14,11 @@ namespace WLSDEyeSpecialWriter.Text
 			_CardSpec = cardSpec;
 		}
 
-		public void Save(string dir)
+		public void Save(string filePath)
 		{
 			DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(JsonSerialize));
-			// The argument is used as the full output file path. FileMode.Create replaces any
-			// existing file.
-			FileStream fs = new FileStream(dir, FileMode.Create);
+			// FileMode.Create replaces any existing file.
+			FileStream fs = new FileStream(filePath, FileMode.Create);
 			serializer.WriteObject(fs, _JSONContents());
 			fs.Close();
 		}

@@ -131,11 +131,11 @@ namespace WLSDMonitor.Common
                 }
 
                 string[] element = null;
-                Version currentReceiverVer = null;
+                Version currentVersion = null;
                 List<VersionInfo> newList = new List<VersionInfo>();
                 // Major, minor and build are compared as separate numbers, so 3.1 build 2 is
                 // lower than 3.2 build 0.
-                currentReceiverVer = new Version(CurrentAssembly.Major.ToString() + "." + CurrentAssembly.Minor.ToString() + "." + CurrentAssembly.Build.ToString());
+                currentVersion = new Version(CurrentAssembly.Major.ToString() + "." + CurrentAssembly.Minor.ToString() + "." + CurrentAssembly.Build.ToString());
 
                 foreach (string s in lineSplit)
                 {
@@ -150,7 +150,7 @@ namespace WLSDMonitor.Common
                     // The line's value is built the same way and must be strictly greater, so an
                     // equal version is not listed. A non-numeric field throws and fails the whole
                     // check, even when other lines are valid.
-                    if (new Version(element[0].Trim() + "." + element[1].Trim() + "." + element[2].Trim()) > currentReceiverVer)
+                    if (new Version(element[0].Trim() + "." + element[1].Trim() + "." + element[2].Trim()) > currentVersion)
                     {
                         newList.Add(new VersionInfo(element[0].Trim(), element[1].Trim(), element[2].Trim(),
                                                     element[3].Trim(), element[4].Trim(), element[5].Trim()));
