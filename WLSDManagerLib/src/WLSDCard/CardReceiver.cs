@@ -1693,15 +1693,8 @@ namespace WLSDManagerLib.WLSDCard
                                             this.OnResponseReading.Invoke(this, this.TargetFileSize, this.TotalSize);
                                         }
                                         if (this.ReadSize == 0) { break; }
-                                        try
-                                        {
-                                            saveStrm.Write(buffer, 0, (int)this.ReadSize);
-                                            System.Windows.Forms.Application.DoEvents();
-                                        }
-                                        catch
-                                        {
-                                            throw;
-                                        }
+                                        saveStrm.Write(buffer, 0, (int)this.ReadSize);
+                                        System.Windows.Forms.Application.DoEvents();
                                     }
                                     saveStrm.Flush();
                                     this.DownloadFiles++;

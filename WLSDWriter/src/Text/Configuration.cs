@@ -17,36 +17,31 @@ namespace WLSDWriter.Text {
             _Write(dir + @"\NETKEY.INI", _NETKEYContents(),false);
             _Write(dir + @"\SSID.INI", _SSIDContents(),false);
             _Write(dir + @"\USCONFIG.TXT", _USCONFIGContents(),false);
-            // If dir is a drive root, its parent is null and this line throws outside _Write's
-            // catch.
+            // If dir is a drive root, its parent is null and this line throws.
             _Write(_GetParentDir(dir) + @"\ESP_SD", _ESP_SDContents(), true);
         }
 
         /// <summary>
-        /// Overwrites path with one CRLF-terminated line per entry, in Shift-JIS. Any exception is
-        /// rethrown, so Save stops and the caller is told.
+        /// Overwrites path with one CRLF-terminated line per entry, in Shift-JIS. Any exception
+        /// reaches the caller, so Save stops at the first file it could not write.
         /// </summary>
         private void _Write(string path, string[] lines,bool isHidden=false) {
-            try {
-                // Windows refuses a create-always open of an existing hidden file, so the Hidden
-                // bit is cleared before the StreamWriter opens it.
-                if (System.IO.File.Exists(path)) {
-                    System.IO.FileAttributes attr = System.IO.File.GetAttributes(path);
-                    if ((attr & System.IO.FileAttributes.Hidden) == System.IO.FileAttributes.Hidden) {
-                        System.IO.File.SetAttributes(path, attr & ~System.IO.FileAttributes.Hidden);
-                    }
+            // Windows refuses a create-always open of an existing hidden file, so the Hidden
+            // bit is cleared before the StreamWriter opens it.
+            if (System.IO.File.Exists(path)) {
+                System.IO.FileAttributes attr = System.IO.File.GetAttributes(path);
+                if ((attr & System.IO.FileAttributes.Hidden) == System.IO.FileAttributes.Hidden) {
+                    System.IO.File.SetAttributes(path, attr & ~System.IO.FileAttributes.Hidden);
                 }
-                System.IO.StreamWriter w = new System.IO.StreamWriter(path, false, System.Text.Encoding.GetEncoding("shift_jis"));
-                foreach (string line in lines)
-                    w.WriteLine(line);
-                w.Close();
-                // Hidden is applied only after the writer is closed.
-                if (isHidden) {
-                    System.IO.FileAttributes attr = System.IO.File.GetAttributes(path);
-                    System.IO.File.SetAttributes(path, attr | System.IO.FileAttributes.Hidden);
-                }
-            } catch (System.Exception) {
-                throw;
+            }
+            System.IO.StreamWriter w = new System.IO.StreamWriter(path, false, System.Text.Encoding.GetEncoding("shift_jis"));
+            foreach (string line in lines)
+                w.WriteLine(line);
+            w.Close();
+            // Hidden is applied only after the writer is closed.
+            if (isHidden) {
+                System.IO.FileAttributes attr = System.IO.File.GetAttributes(path);
+                System.IO.File.SetAttributes(path, attr | System.IO.FileAttributes.Hidden);
             }
         }
         # endregion

@@ -27,21 +27,14 @@ namespace WLSDManagerLib.Equipment.Util
             if (!File.Exists(f))
                 return f;
 
-            try
+            index = _GetFileIndex(string.IsNullOrEmpty(dir) ? "." : dir, file);
+            if (index != string.Empty)
             {
-                index = _GetFileIndex(string.IsNullOrEmpty(dir) ? "." : dir, file);
-                if (index != string.Empty)
-                {
-                    fn = fn + string.Format("({0})", index);
-                    f = Path.Combine(dir, fn + ext);
-                }
+                fn = fn + string.Format("({0})", index);
+                f = Path.Combine(dir, fn + ext);
+            }
 
-                return f;
-            }
-            catch
-            {
-                throw;
-            }
+            return f;
         }
 
         /// <summary>
