@@ -236,13 +236,7 @@ namespace WLSDMonitor.Forms.View
                 // 0：正常終了　0以外：異常終了
                 if (proc.ExitCode != 0)
                 {
-                    //設定ファイル、仕様ファイルの削除とバックアップの復元
-                    _CardSettings.DeleteCard(_CardSpec.WLSDMonitorSetting.MacAddress);
-                    _CardSpec.Delete();
-                    _CardSettings.Delete();
-                    bkCardSpec.Restore();
-                    bkCardSettings.Restore();
-                    bkCardSettings.changePropertyWrite(bkCardSpec.WLSDMonitorSetting.MacAddress, false);
+                    _RestoreBackups(bkCardSpec, bkCardSettings);
                 }
                 else
                 {
@@ -258,13 +252,7 @@ namespace WLSDMonitor.Forms.View
             }
             catch
             {
-                //設定ファイル、仕様ファイルの削除とバックアップの復元
-                _CardSettings.DeleteCard(_CardSpec.WLSDMonitorSetting.MacAddress);
-                _CardSpec.Delete();
-                _CardSettings.Delete();
-                bkCardSpec.Restore();
-                bkCardSettings.Restore();
-                bkCardSettings.changePropertyWrite(bkCardSpec.WLSDMonitorSetting.MacAddress, false);
+                _RestoreBackups(bkCardSpec, bkCardSettings);
                 // バックアップ削除
                 bkCardSpec.DeleteBuckUp();
                 bkCardSettings.DeleteBuckUp();
@@ -274,6 +262,19 @@ namespace WLSDMonitor.Forms.View
 
                 return false;
             }
+        }
+
+        /// <summary>
+        /// 設定ファイル、仕様ファイルの削除とバックアップの復元
+        /// </summary>
+        private void _RestoreBackups(WLSDCardSpec bkCardSpec, WLSDCardSettings bkCardSettings)
+        {
+            _CardSettings.DeleteCard(_CardSpec.WLSDMonitorSetting.MacAddress);
+            _CardSpec.Delete();
+            _CardSettings.Delete();
+            bkCardSpec.Restore();
+            bkCardSettings.Restore();
+            bkCardSettings.changePropertyWrite(bkCardSpec.WLSDMonitorSetting.MacAddress, false);
         }
         #endregion インポート wlsdwriter
 

@@ -344,13 +344,7 @@ namespace WLSDMonitor.Forms.View
                 // restored. The card under the stored MAC is also marked as not written.
                 if (p.ExitCode != 0)
                 {
-                    _CardSettings.DeleteCard(_CardSpec.WLSDMonitorSetting.MacAddress);
-                    _CardSpec.Delete();
-                    _CardSettings.Delete();
-
-                    bkCardSpec.Restore();
-                    bkCardSettings.Restore();
-                    bkCardSettings.changePropertyWrite(bkCardSpec.WLSDMonitorSetting.MacAddress, false);
+                    _RestoreBackups(bkCardSpec, bkCardSettings);
                 }
                 else
                 {
@@ -368,13 +362,8 @@ namespace WLSDMonitor.Forms.View
             }
             catch
             {
-                _CardSettings.DeleteCard(_CardSpec.WLSDMonitorSetting.MacAddress);
-                _CardSpec.Delete();
-                _CardSettings.Delete();
+                _RestoreBackups(bkCardSpec, bkCardSettings);
 
-                bkCardSpec.Restore();
-                bkCardSettings.Restore();
-                bkCardSettings.changePropertyWrite(bkCardSpec.WLSDMonitorSetting.MacAddress, false);
 
                 bkCardSpec.DeleteBuckUp();
                 bkCardSettings.DeleteBuckUp();
@@ -383,6 +372,21 @@ namespace WLSDMonitor.Forms.View
                 errorMessageBox.ShowDialog();
                 return false;
             }
+        }
+
+        /// <summary>
+        /// Drops the new records and puts both backups back; the card under the stored MAC is
+        /// marked as not written.
+        /// </summary>
+        private void _RestoreBackups(WLSDCardSpec bkCardSpec, WLSDCardSettings bkCardSettings)
+        {
+            _CardSettings.DeleteCard(_CardSpec.WLSDMonitorSetting.MacAddress);
+            _CardSpec.Delete();
+            _CardSettings.Delete();
+
+            bkCardSpec.Restore();
+            bkCardSettings.Restore();
+            bkCardSettings.changePropertyWrite(bkCardSpec.WLSDMonitorSetting.MacAddress, false);
         }
 
         /// <summary>
