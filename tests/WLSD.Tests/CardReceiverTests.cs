@@ -65,6 +65,26 @@ namespace WLSD.Tests
         }
 
         [Fact]
+        public void ImageThatCannotBeSavedStillEndsTheCycle()
+        {
+            string card = TestCard.MakeFolder(Mac, AppInfo, 1);
+            string dest = Path.Combine(TestDoc.Folder, "dest-" + Path.GetRandomFileName());
+            File.WriteAllText(dest, "a file where the folder should be");
+            using (var server = new CardServer(card))
+            {
+                server.Start();
+                var receiver = MakeReceiver(Mac, dest);
+                bool disconnected = false, endedBeforeQuit = false;
+                receiver.OnDisconnectLANResult += (r, result) => disconnected = true;
+
+                RunUntil(receiver, () => endedBeforeQuit = disconnected);
+
+                Assert.True(endedBeforeQuit);
+                Assert.Equal(1, receiver.DownloadTargets);
+            }
+        }
+
+        [Fact]
         public void MacThatDoesNotMatchStopsTheReceive()
         {
             string card = TestCard.MakeFolder("FFEEDDCCBBAA", AppInfo, 1);

@@ -818,6 +818,8 @@ namespace WLSDManagerLib.WLSDCard
                         if (this.ReceivingStat == EnumReceivingStat.StandbyOK)
                         {
                             bool flg = false;
+                            bool isWritten = true;
+                            Nullable<DateTime> dt = null;
 
                             do
                             {
@@ -887,10 +889,12 @@ namespace WLSDManagerLib.WLSDCard
 
                                 this.ReceivingStat = EnumReceivingStat.Waiting;
 
-                                // Each outer pass gives waitTimeUntilDisconnect seconds to detect
-                                // new writes. If none arrive, the card is released and the cycle
-                                // ends.
-                                var dt = new Nullable<DateTime>(DateTime.Now.AddSeconds(waitTimeUntilDisconnect));
+                                // A pass after new writes gives waitTimeUntilDisconnect seconds to
+                                // detect more; a pass restarted only for unsaved files keeps the
+                                // deadline it had. If none arrive, the card is released and the
+                                // cycle ends.
+                                if (isWritten)
+                                    dt = new Nullable<DateTime>(DateTime.Now.AddSeconds(waitTimeUntilDisconnect));
                                 flg = false;
 
                                 if (this.OnWaitingTimerStart != null)
@@ -913,8 +917,9 @@ namespace WLSDManagerLib.WLSDCard
 
                                     // UnReceiveFiles > 0 means some targets were not saved this
                                     // pass. That alone restarts the list-and-download pass until
-                                    // the deadline, just as a new write does.
-                                    if (_IsNANDMemoryWrite() == EnumNANDMemoryWriteCheckResult.Written || UnReceiveFiles > 0)
+                                    // the deadline.
+                                    isWritten = _IsNANDMemoryWrite() == EnumNANDMemoryWriteCheckResult.Written;
+                                    if (isWritten || (UnReceiveFiles > 0 && DateTime.Now < dt))
                                     {
                                         flg = true;
                                         if (OnWaitingTimerRefresh != null)

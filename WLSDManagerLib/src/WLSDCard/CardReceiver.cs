@@ -534,6 +534,8 @@ namespace WLSDManagerLib.WLSDCard
                         if (this.ReceivingStat == EnumReceivingStat.StandbyOK)
                         {
                             bool cameraHasCaptured = false;
+                            bool isWritten = true;
+                            DateTime? limitDttm = null;
 
                             do
                             {
@@ -600,7 +602,8 @@ namespace WLSDManagerLib.WLSDCard
 
                                 //ダウンロードし終わったら、一定時間無操作なら切断
                                 this.ReceivingStat = EnumReceivingStat.Waiting;
-                                DateTime? limitDttm = DateTime.Now.AddSeconds(waitTimeUntilDisconnect);
+                                // A pass restarted only for files left unsaved keeps the deadline it had.
+                                if (isWritten) { limitDttm = DateTime.Now.AddSeconds(waitTimeUntilDisconnect); }
                                 cameraHasCaptured = false;
 
                                 if (this.OnWaitingTimerStart != null)
@@ -615,7 +618,8 @@ namespace WLSDManagerLib.WLSDCard
 
                                     if(this._GetAPConnectionStatus())
                                     {
-                                        if(this._IsNANDMemoryWrite() == EnumNANDMemoryWriteCheckResult.Written || this.UnReceiveFiles > 0)
+                                        isWritten = this._IsNANDMemoryWrite() == EnumNANDMemoryWriteCheckResult.Written;
+                                        if(isWritten || (this.UnReceiveFiles > 0 && DateTime.Now < limitDttm))
                                         {
                                             cameraHasCaptured = true;
                                             if (this.OnWaitingTimerRefresh != null)
