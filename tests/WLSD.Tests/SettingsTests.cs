@@ -23,6 +23,7 @@ namespace WLSD.Tests
             Assert.Equal("Ward 7", loaded.ExistDepartment(7));
             // A receiver that ends after its card was removed switches a card that is no longer listed.
             ConnectingState.ConnectingStateOff("FFEEDDCCBBAA");
+            Assert.False(ConnectingState.IsConnecting("FFEEDDCCBBAA"));
         }
 
         [Fact]

@@ -69,8 +69,8 @@ namespace WLSDManagerLib.WLSDCard
             // カードリストから該当カードを取得
             int listi = settings.CardList.FindIndex(c => c.MacAddress == macAddress);
 
-            // Throws for a MAC not in CardList, and when settings fail to load.
-            return settings.CardList[listi].IsConnecting;
+            // A card no longer in CardList is not connecting; settings that fail to load still throw.
+            return listi >= 0 && settings.CardList[listi].IsConnecting;
         }
     }
 }

@@ -480,8 +480,8 @@ namespace WLSDManagerLib.WLSDCard
         {
             WLSDCardSettings cardSettings = WLSDCardSettings.Load();
             int index = cardSettings.CardList.FindIndex(c => c.MacAddress == macAddress);
-            // macAddress must be in CardList; index -1 throws ArgumentOutOfRangeException.
-            return cardSettings.CardList[index].IsConnecting;
+            // A card no longer in CardList is not connecting.
+            return index >= 0 && cardSettings.CardList[index].IsConnecting;
         }
 
         /// <summary>
