@@ -179,16 +179,19 @@ namespace WLSDMonitor.Forms.View
             APPNETWORKKEYTextBox.Text = this._CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY;
 
             //*********** 機器種類ごとに変更
-            if (this._CardSpec.WLSDMonitorSetting.Equipment_Type == "1")
+            if (this._CardSpec.WLSDMonitorSetting.IsAutoName)
             {
-                // APPNAME is always rebuilt from the prefix and the lower-cased MAC when the
-                // dialog opens, so any stored custom name is replaced; equipment type "1" uses
-                // "c5" and every other type uses "wl".
-                this._CardSpec.WLSDCardSetting.CONFIG.APPNAME = "c5" + this._CardSpec.WLSDMonitorSetting.MacAddress.ToLower();
-            }
-            else
-            {
-                this._CardSpec.WLSDCardSetting.CONFIG.APPNAME = "wl" + this._CardSpec.WLSDMonitorSetting.MacAddress.ToLower();
+                if (this._CardSpec.WLSDMonitorSetting.Equipment_Type == "1")
+                {
+                    // With auto naming on, APPNAME is rebuilt from the prefix and the lower-cased
+                    // MAC when the dialog opens; equipment type "1" uses "c5" and every other type
+                    // uses "wl".
+                    this._CardSpec.WLSDCardSetting.CONFIG.APPNAME = "c5" + this._CardSpec.WLSDMonitorSetting.MacAddress.ToLower();
+                }
+                else
+                {
+                    this._CardSpec.WLSDCardSetting.CONFIG.APPNAME = "wl" + this._CardSpec.WLSDMonitorSetting.MacAddress.ToLower();
+                }
             }
 
             this.DataContext = this._CardSpec;

@@ -153,15 +153,18 @@ namespace WLSDMonitor.Forms.View
             // replaces the visible text with asterisks. _CardSpec must already be loaded because
             // that handler writes to it.
             APPNETWORKKEYTextBox.Text = _CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY;
-            if (_CardSpec.WLSDMonitorSetting.Equipment_Type == "1")
+            if (_CardSpec.WLSDMonitorSetting.IsAutoName)
             {
-                // APPNAME is derived from the MAC whether or not auto naming is on, and is set
-                // before DataContext so the box shows the derived name.
-                _CardSpec.WLSDCardSetting.CONFIG.APPNAME = "c5" + _CardSpec.WLSDMonitorSetting.MacAddress.ToLower();
-            }
-            else
-            {
-                _CardSpec.WLSDCardSetting.CONFIG.APPNAME = "wl" + _CardSpec.WLSDMonitorSetting.MacAddress.ToLower();
+                if (_CardSpec.WLSDMonitorSetting.Equipment_Type == "1")
+                {
+                    // With auto naming on, APPNAME is derived from the MAC, and is set before
+                    // DataContext so the box shows the derived name; a custom name is kept.
+                    _CardSpec.WLSDCardSetting.CONFIG.APPNAME = "c5" + _CardSpec.WLSDMonitorSetting.MacAddress.ToLower();
+                }
+                else
+                {
+                    _CardSpec.WLSDCardSetting.CONFIG.APPNAME = "wl" + _CardSpec.WLSDMonitorSetting.MacAddress.ToLower();
+                }
             }
             this.DataContext = _CardSpec;
         }

@@ -168,13 +168,16 @@ namespace WLSDMonitor.Forms.View
             //Ver.2.1 2011/12/15 アプリケーションキーに任意の値をセットできるように修正
             this.APPNETWORKKEYTextBox.Text = _CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY;
 
-            if (_CardSpec.WLSDMonitorSetting.Equipment_Type == "1")
+            if (_CardSpec.WLSDMonitorSetting.IsAutoName)
             {
-                _CardSpec.WLSDCardSetting.CONFIG.APPNAME = "c5" + _CardSpec.WLSDMonitorSetting.MacAddress.ToLower();
-            }
-            else
-            {
-                _CardSpec.WLSDCardSetting.CONFIG.APPNAME = "wl" + _CardSpec.WLSDMonitorSetting.MacAddress.ToLower();
+                if (_CardSpec.WLSDMonitorSetting.Equipment_Type == "1")
+                {
+                    _CardSpec.WLSDCardSetting.CONFIG.APPNAME = "c5" + _CardSpec.WLSDMonitorSetting.MacAddress.ToLower();
+                }
+                else
+                {
+                    _CardSpec.WLSDCardSetting.CONFIG.APPNAME = "wl" + _CardSpec.WLSDMonitorSetting.MacAddress.ToLower();
+                }
             }
 
             this.DataContext = _CardSpec;

@@ -190,16 +190,19 @@ namespace WLSDMonitor.Forms.View
             // Assigning Text here runs the TextChanged handler. That copies the stored key into
             // networkKey and replaces the shown text with asterisks.
             this.APPNETWORKKEYTextBox.Text = _CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY;
-            if (_CardSpec.WLSDMonitorSetting.Equipment_Type == "1")
+            if (_CardSpec.WLSDMonitorSetting.IsAutoName)
             {
-                // The name is set before DataContext so the binding shows it. For example, type
-                // "1" with MAC "0A1B2C3D4E5F" gives "c50a1b2c3d4e5f"; any other type gives
-                // "wl0a1b2c3d4e5f".
-                _CardSpec.WLSDCardSetting.CONFIG.APPNAME = "c5" + _CardSpec.WLSDMonitorSetting.MacAddress.ToLower();
-            }
-            else
-            {
-                _CardSpec.WLSDCardSetting.CONFIG.APPNAME = "wl" + _CardSpec.WLSDMonitorSetting.MacAddress.ToLower();
+                if (_CardSpec.WLSDMonitorSetting.Equipment_Type == "1")
+                {
+                    // The name is set before DataContext so the binding shows it. For example, type
+                    // "1" with MAC "0A1B2C3D4E5F" gives "c50a1b2c3d4e5f"; any other type gives
+                    // "wl0a1b2c3d4e5f".
+                    _CardSpec.WLSDCardSetting.CONFIG.APPNAME = "c5" + _CardSpec.WLSDMonitorSetting.MacAddress.ToLower();
+                }
+                else
+                {
+                    _CardSpec.WLSDCardSetting.CONFIG.APPNAME = "wl" + _CardSpec.WLSDMonitorSetting.MacAddress.ToLower();
+                }
             }
 
             DataContext = _CardSpec;
