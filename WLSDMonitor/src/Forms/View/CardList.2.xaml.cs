@@ -187,7 +187,11 @@ namespace WLSDMonitor.Forms.View
                         if (!defImp.Equals(cardSpec.WLSDMonitorSetting.DestinationFolderPath))
                         {
                             cardSpec.WLSDMonitorSetting.DestinationFolderPath = defImp;
+                            // Save encrypts the network key in this object, which the card view
+                            // keeps and may save again: the plain key is put back.
+                            var networkKey = cardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY;
                             cardSpec.Save();
+                            cardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY = networkKey;
                         }
                     }
                 }

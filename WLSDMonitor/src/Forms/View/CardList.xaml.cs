@@ -159,7 +159,11 @@ namespace WLSDMonitor.Forms.View
                         if (!tmpPath.Equals(cardSpec.WLSDMonitorSetting.DestinationFolderPath))
                         {
                             cardSpec.WLSDMonitorSetting.DestinationFolderPath = tmpPath;
+                            // Save encrypts the network key in this object, which the card view
+                            // keeps and may save again: the plain key is put back.
+                            var key = cardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY;
                             cardSpec.Save();
+                            cardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY = key;
                         }
                     }
                 }
