@@ -42,7 +42,8 @@ namespace WLSD.Tests
         public void ReceiveCycleSavesEachImageOnceByDate()
         {
             string card = TestCard.MakeFolder(Mac, AppInfo, 2);
-            string dest = Path.Combine(TestDoc.Folder, "dest-" + Path.GetRandomFileName());
+            // Only the card's DCIM folder becomes the date, not a DCIM in the chosen destination.
+            string dest = Path.Combine(TestDoc.Folder, "DCIM-" + Path.GetRandomFileName());
             string day = Path.Combine(dest, Mac, DateTime.Now.ToString("yyyyMMdd"));
             using (var server = new CardServer(card))
             {

@@ -1947,14 +1947,13 @@ namespace WLSDManagerLib.WLSDCard
                             // 単一フォルダにファイルを集約する
                             fileInfo.SavePath = saveTargetDirectory + "\\DCIM\\" + fileInfo.FileNm.Replace("/", "\\");
                         }
-                        // Every "DCIM" anywhere in the path becomes the transfer date (yyyyMMdd),
-                        // including one taken from the card's own folder names. The base directory
-                        // passed to the check below gets the same replacement, so both sides are
-                        // compared alike.
-                        fileInfo.SavePath = fileInfo.SavePath.Replace("DCIM", this.TransferYMD);
+                        // Every "DCIM" below the destination folder becomes the transfer date
+                        // (yyyyMMdd), including one taken from the card's own folder names; the
+                        // destination folder's own name is kept.
+                        fileInfo.SavePath = saveTargetDirectory + fileInfo.SavePath.Substring(saveTargetDirectory.Length).Replace("DCIM", this.TransferYMD);
 
                         // 保存先フォルダの外を指すパスはダウンロード対象としない
-                        if (!_IsUnderDirectory(fileInfo.SavePath, saveTargetDirectory.Replace("DCIM", this.TransferYMD)))
+                        if (!_IsUnderDirectory(fileInfo.SavePath, saveTargetDirectory))
                         {
                             fileInfo.SavePath = string.Empty;
                             fileInfo.IsMatchFormat = false;

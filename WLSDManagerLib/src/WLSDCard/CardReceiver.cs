@@ -1510,8 +1510,8 @@ namespace WLSDManagerLib.WLSDCard
                         {
                             f.SavePath = cardPath + @"\DCIM\" + f.FileNm.Replace(@"/", @"\");
                         }
-                        //撮影日に置換する
-                        f.SavePath = f.SavePath.Replace(@"DCIM", this.TransferYMD);
+                        //撮影日に置換する（保存先フォルダの名前はそのまま）
+                        f.SavePath = cardPath + f.SavePath.Substring(cardPath.Length).Replace(@"DCIM", this.TransferYMD);
 
                         f.IsMatchFormat = this.CardSpec.IsSpecifiedExtensions(f.FileNm);
                         f.IsImported = false;
