@@ -1694,6 +1694,7 @@ namespace WLSDManagerLib.WLSDCard
             try
             {
                 this.InquiryCount = 0;
+                this.DownloadTargets = 0;
                 this.Files.Clear();
 
                 if (!this.CardSpec.WLSDMonitorSetting.IsAutoDownload)
@@ -1757,8 +1758,8 @@ namespace WLSDManagerLib.WLSDCard
                         }
                     }
                 }
-                // After giving up, DownloadTargets still holds the value from earlier, or the
-                // value _Init/ResetCardSpec left, because _MarkDownloadTarget did not run.
+                // After giving up, DownloadTargets is still the 0 set above, because
+                // _MarkDownloadTarget did not run.
                 return this.DownloadTargets;
             }
             catch(Exception ex)

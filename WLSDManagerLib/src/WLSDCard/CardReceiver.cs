@@ -1309,6 +1309,7 @@ namespace WLSDManagerLib.WLSDCard
             try
             {
                 this.InquiryCount = 0;
+                this.DownloadTargets = 0;
                 this.Files.Clear();
                 if (this.CardSpec.WLSDMonitorSetting.IsAutoDownload == false)
                 {
