@@ -77,11 +77,14 @@ namespace WLSD.Tests
                 var receiver = MakeReceiver(Mac, dest);
                 bool disconnected = false, endedBeforeQuit = false;
                 receiver.OnDisconnectLANResult += (r, result) => disconnected = true;
+                string tempPath = null;
+                receiver.OnFileRequested += (r, path) => tempPath = path;
 
                 RunUntil(receiver, () => endedBeforeQuit = disconnected);
 
                 Assert.True(endedBeforeQuit);
                 Assert.Equal(1, receiver.DownloadTargets);
+                Assert.False(File.Exists(tempPath));
             }
         }
 

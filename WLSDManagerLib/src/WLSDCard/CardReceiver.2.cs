@@ -2304,6 +2304,10 @@ namespace WLSDManagerLib.WLSDCard
                         }
                         catch (Exception e)
                         {
+                            // The downloaded copy that could not be saved is not left in the temp folder.
+                            if (File.Exists(tempPath))
+                                File.Delete(tempPath);
+
                             if (this.OnReceiverException != null)
                             {
                                 this.OnReceiverException(this, e);

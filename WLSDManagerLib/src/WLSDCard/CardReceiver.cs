@@ -1785,6 +1785,8 @@ namespace WLSDManagerLib.WLSDCard
                         }
                         catch (Exception e)
                         {
+                            // The downloaded copy that could not be saved is not left in the temp folder.
+                            if (File.Exists(tempPath)) { File.Delete(tempPath); }
                             if (this.OnReceiverException != null) { this.OnReceiverException.Invoke(this, e); }
                         }
                         
