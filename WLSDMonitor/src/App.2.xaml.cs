@@ -55,9 +55,12 @@ namespace WLSDMonitor {
 					WLSDMonitor.Forms.View.DoubleBootInfo dbInfo = new WLSDMonitor.Forms.View.DoubleBootInfo();
 					dbInfo.ShowDialog();
 				}
-				// Throwing stops startup of this second instance once the running window has been
-				// raised or the dialog has closed.
-				throw new Exception(WLSDMonitor.Properties.Resources.Message_DoubleBoot);
+				// This second instance shuts down once the running window has been raised or the
+				// dialog has closed; it does not hold the mutex, so OnExit must not release it.
+				mutex.Close();
+				mutex = null;
+				Application.Current.Shutdown();
+				return;
 			}
 			//他アプリケーションの残留プロセス終了チェック
 			foreach (Process p in System.Diagnostics.Process.GetProcesses()) {

@@ -60,12 +60,15 @@ namespace WLSDMonitor
                 {
                     //既存アプリケーションのウィンドウを表示できない場合は案内を表示する
                     var view = new Forms.View.DoubleBootInfo();
-                    // This blocks until the notice is closed, and only then does the throw below
-                    // abort this second copy.
+                    // This blocks until the notice is closed, and only then does this second copy
+                    // shut down.
                     view.ShowDialog();
                 }
-                //アプリケーション終了
-                throw new Exception(WLSDMonitor.Properties.Resources.Message_DoubleBoot);
+                //アプリケーション終了（mutexは持っていないので、OnExitで解放しない）
+                mutex.Close();
+                mutex = null;
+                Current.Shutdown();
+                return;
             }
 
             //WLSDReceiverが残っている可能性があるので、強制終了
