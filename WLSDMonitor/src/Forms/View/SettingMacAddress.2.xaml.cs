@@ -154,7 +154,11 @@ namespace WLSDMonitor.Forms.View
                 this._CardSpec.WLSDCardSetting.CONFIG.APPINFO = APPINFO;
 
                 //カードファイルを保存
+                // Save encrypts the network key in this object; the plain key is put back for the
+                // next OK when the writer fails and the window stays open.
+                var key = this._CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY;
                 this._CardSpec.Save();
+                this._CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY = key;
 
                 if (_ExecuteWriter(bkCardSpec, bkCardSettings))
                 {

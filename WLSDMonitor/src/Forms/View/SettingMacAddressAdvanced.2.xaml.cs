@@ -131,7 +131,11 @@ namespace WLSDMonitor.Forms.View
                 _CardSpec.WLSDCardSetting.CONFIG.APPINFO = rand;
 
                 //++ START 2012/03/01 ＦＷバージョン判定廃止対応 ++
+                // Save encrypts the network key in this object; the plain key is put back for the
+                // next OK when the writer fails and the window stays open.
+                var key = _CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY;
                 _CardSpec.Save();
+                _CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY = key;
                 //++ END 2012/03/01 ＦＷバージョン判定廃止対応 ++
 
                 if (_ExecuteWriter(bkCardSpec, bkCardSettings))
