@@ -80,6 +80,7 @@ namespace WLSD.Tests
                 string tempPath = null;
                 receiver.OnFileRequested += (r, path) => tempPath = path;
 
+                // Quit disconnects too, so whether the cycle ended by itself is read before it.
                 RunUntil(receiver, () => endedBeforeQuit = disconnected);
 
                 Assert.True(endedBeforeQuit);
