@@ -46,8 +46,11 @@ namespace WLSDMonitor.Forms.View
             if (_Update())
             {
                 // The card file is written before the card is added to the shared settings; a
-                // failed validation above saves neither.
+                // failed validation above saves neither. Save encrypts the network key in this
+                // object, which the card view keeps and may save again: the plain key is put back.
+                var key = this._CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY;
                 this._CardSpec.Save();
+                this._CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY = key;
 
                 // CardSettings
                 this._CardSettings.AddCard(this._CardSpec);

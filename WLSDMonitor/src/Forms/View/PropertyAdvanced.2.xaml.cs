@@ -40,7 +40,11 @@ namespace WLSDMonitor.Forms.View {
         /// </summary>
         private void OKButton_Click(object sender, RoutedEventArgs e) {
             if (_Update()) {
+                // Save encrypts the network key in this object, which the card view keeps and may
+                // save again: the plain key is put back.
+                var key = _CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY;
                 _CardSpec.Save();
+                _CardSpec.WLSDCardSetting.CONFIG.APPNETWORKKEY = key;
                 _CardSettings.AddCard(_CardSpec);
                 Close();
             }

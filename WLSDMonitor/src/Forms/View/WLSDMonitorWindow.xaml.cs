@@ -32,6 +32,7 @@ namespace WLSDMonitor.Forms.View
             _SideMenu.SettingClicked += new System.EventHandler(_SideMenu_SettingClicked);
             _SideMenu.ManualClicked += new System.EventHandler(_SideMenu_ManualClicked);
             _SideMenu.VersionClicked += new System.EventHandler(_SideMenu_VersionClicked);
+            sideMenuGrid.Children.Add(_SideMenu);
             // Copies the startup option into user settings before any view reads it.
             _SaveIsDevideByDepartment();
 
